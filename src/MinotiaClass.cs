@@ -28,4 +28,8 @@ public class MinotiaClass {
 	
 #endregion // empty methods
 
+	// The engine's two finders, for subclasses, which are not engine objects themselves.
+	protected static T FindObjectOfType<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+	protected static T[] FindObjectsOfType<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+
 }

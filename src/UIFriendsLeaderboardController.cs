@@ -80,7 +80,7 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 		isFetching = true;
 
 		//only update friends if a bit of time has passed
-		if(appDataModel.User.LoginType == Dalvizo.DalvizoUserLoginTypes.Facebook && appDataModel.RanGetFriendsSuccessFullyLongEnoughTimeAgo())
+		if(appDataModel.User.LoginType == UserLoginType.Facebook && appDataModel.RanGetFriendsSuccessFullyLongEnoughTimeAgo())
 		{
 			GameState.Instance.OnGetFriendsCompleted += OnGetPlayerLevelDataComplete;
 			//get friend data first
@@ -185,7 +185,7 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 			// Existing children are reused once three exist. Fewer than three means new ones are
 			// appended.
 			UIFriendLeaderboardWidget friendWidget = (gridController.transform.childCount < 3 ? 
-				NGUITools.AddChild(gridController.gameObject, fbFriendWidgetPrefab.gameObject) : gridController.transform.GetChild(index) ).GetComponent<UIFriendLeaderboardWidget>();
+				NGUITools.AddChild(gridController.gameObject, fbFriendWidgetPrefab.gameObject) : gridController.transform.GetChild(index).gameObject ).GetComponent<UIFriendLeaderboardWidget>();
 			index++;
 			
 			friendWidget.gameObject.SetActive(true);

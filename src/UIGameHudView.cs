@@ -186,7 +186,7 @@ public class UIGameHudView : MinotiaView {
             keysLabel.text = mazeController.GetCollectedKeyCount().ToString() + "/" + mazeController.GetArtefactsCount().ToString();
 
             gameTypeIcon.mainTexture = goalTeleportingArtefact;
-        } else if(mazeController.GetMazeData().levelGoal == MazeData.LevelGoal.ExitInTime) {
+        } else if(mazeController.GetMazeData().levelGoal == MazeData.LevelGoal.FindExitInTime) {
             keysLabel.text = string.Empty;
 
             gameTypeIcon.mainTexture = goalExitInTime;

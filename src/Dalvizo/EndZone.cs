@@ -47,7 +47,7 @@ namespace Dalvizo
 
             // Goals that only need the exit open the portal at once; every other goal starts it
             // closed.
-            if (mazeController.GetMazeData().levelGoal.Equals(MazeData.LevelGoal.ReachTheExit) || mazeController.GetMazeData().levelGoal.Equals(MazeData.LevelGoal.FindExitInTimeWithTimeCapsules))
+            if (mazeController.GetMazeData().levelGoal.Equals(MazeData.LevelGoal.FindExitInTime) || mazeController.GetMazeData().levelGoal.Equals(MazeData.LevelGoal.FindExitInTimeWithTimeCapsules))
             {
                 audioSource.clip = openLoopSound;
                 audioSource.Play();
@@ -164,7 +164,7 @@ namespace Dalvizo
                     }
                 }
 
-                if (mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.ReachTheExit) || mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindExitInTimeWithTimeCapsules))
+                if (mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindExitInTime) || mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindExitInTimeWithTimeCapsules))
                 {
                     mazeController.EndOfLevel();
                 }

@@ -12,7 +12,6 @@ using Minotia.View;
 using Minotia.ThirdParty.RestKit.Detail.Common;
 using Zenject;
 
-using Inject = Zenject.InjectAttribute;
 
 
 namespace Dalvizo{

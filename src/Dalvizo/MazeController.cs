@@ -821,7 +821,7 @@ namespace Dalvizo
                 var itemPickup = Pool.Spawn(itemData.pickupPrefab, tile.transform.position + new Vector3(0f, 0.75f, 0f), tile.linkedGameObjectRotation, true);
                 if (itemPickup.itemData.isCurrency)
                     itemPickup.SetDespawnTime(0f);
-                itemPickup.Inject(this.inventoryController, this as GameManager);
+                itemPickup.Inject(this.inventoryController, this);
                 tile.SetPickupItem(itemPickup);
                 tile.chestLocation.item = itemPickup;
 
@@ -1658,7 +1658,7 @@ namespace Dalvizo
 
                 // Post player maze data
                 //  Defaults to user id
-                if (appModel.User.LoginType == Minotia.Analytics.AnalyticsManager.AnalyticsLoginType.Facebook && !string.IsNullOrEmpty(facebookService.UserId))
+                if (appModel.User.LoginType == UserLoginType.Facebook && !string.IsNullOrEmpty(facebookService.UserId))
                 {
                     playerLevelDataService.UpdatePlayerLevelDataScoreWithId(facebookService.UserId, mazeInfo.levelId, GetScore());
                 }

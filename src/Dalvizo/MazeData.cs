@@ -305,7 +305,7 @@ namespace Dalvizo {
 
 		/// <summary>
 		/// Keeps at most one entry per colour. If the colour is already listed, a real id replaces
-		/// the stored id, and ColorId.Nothing leaves the entry as it is. Only an unseen colour adds
+		/// the stored id, and ColorId.Unknown leaves the entry as it is. Only an unseen colour adds
 		/// a new entry.
 		/// </summary>
 		public void AddColorDefinition (ColorDefinition definition) {
@@ -315,10 +315,10 @@ namespace Dalvizo {
 			foreach(var c in colorDefinitions) {
 				if (c.colorId == definition.colorId && c.color == definition.color) {
 					return;
-				} else if (c.color == definition.color && definition.colorId != ColorId.Nothing) {
+				} else if (c.color == definition.color && definition.colorId != ColorId.Unknown) {
 					c.colorId = definition.colorId;
 					return;
-				} else if (c.color == definition.color && definition.colorId == ColorId.Nothing) {
+				} else if (c.color == definition.color && definition.colorId == ColorId.Unknown) {
 					return;
 				}
 			}
@@ -467,13 +467,13 @@ namespace Dalvizo {
 		public bool
 			foldout = false;
 		public	ColorId
-			colorId = ColorId.Nothing;
+			colorId = ColorId.Unknown;
 		public	Color
 			color = Color.black;
 
 		/// <summary>
-		/// The parameterless constructor sets Unknown, which overrides the Nothing given by the
-		/// field initializer.
+		/// The parameterless constructor sets Unknown again, the same value the field initializer
+		/// gives.
 		/// </summary>
 		public ColorDefinition () {
 			color = Color.black;

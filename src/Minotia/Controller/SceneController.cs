@@ -13,7 +13,6 @@ namespace Minotia.Controller
     /// This is important as the controller should be housed on an object 
     /// that is unloaded between scenes.
     /// </summary>
-    public delegate void SceneControllerDelegate(SceneController.SceneState _state);
     /// <summary>
     /// Runs Reset, Preload, Load, Unload, Postload, Ready and back to Run, one step per Tick,
     /// firing exit then will-enter events at each change.

@@ -189,7 +189,7 @@ namespace Minotia.View {
             base.HideLoadingScreen();
         }
 
-        public new void ShowSingleButtonAlert( string title, string body, Action response, string label ) {
+        public new void ShowSingleButtonAlert( string title, string body, Action response = null, string label = "CONTINUE" ) {
             MusicDispenser.PlayPopupSound();
             base.ShowSingleButtonAlert( title, body, response, label );
             Next_Texture.gameObject.SetActive(false);

@@ -3,23 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using CallbackContext = Dalvizo.CallbackContext;
 using MazeController = Dalvizo.MazeController;
 using InventoryController = Dalvizo.InventoryController;
 using MazeData = Dalvizo.MazeData;
 using ItemData = Dalvizo.ItemData;
-using ItemIcons = Dalvizo.ItemIcons;
-using Move = Dalvizo.Move;
-using Coords = Dalvizo.Coords;
-using Gifts = Dalvizo.Gifts;
-using MapDisplayController = Dalvizo.MapDisplayController;
 
 using SerializableList;
 using GameState = Dalvizo.GameState;
-using AdventureMap = Dalvizo.AdventureMap;
-using GameManager = Dalvizo.GameManager;
-using IGoal = Dalvizo.IGoal;
-using IGoalProgress = Dalvizo.IGoalProgress;
 
 using HeadsUpDisplayViewController = Minotia.Controller.HeadsUpDisplayViewController;
 

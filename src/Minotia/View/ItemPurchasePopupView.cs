@@ -459,7 +459,7 @@ namespace Minotia.View
             Debug.LogError(itemData.name + " " + inventoryController.GetCount(itemData));
             inventoryController.AddItem(itemData.template ? itemData.template: itemData, itemData.purchasedAmount);
 
-            var dataDict = Json.Deserialize(obj.PurchasedItem.receipt) as Dictionary<string, object>;
+            var dataDict = MiniJSON.Json.Deserialize(obj.PurchasedItem.receipt) as Dictionary<string, object>;
 
             string purchaseData = string.Empty;
             string signature = string.Empty;

@@ -274,7 +274,7 @@ namespace Minotia.View
 				gameTypeIcon.spriteName = goalTeleportingArtefact;
 				gameTypeLabel.text = mazeInfo.GetGoalDescription();
 			}
-			else if (mazeInfo.levelGoal == MazeData.LevelGoal.ExitInXhour)
+			else if (mazeInfo.levelGoal == MazeData.LevelGoal.FindExitInTime)
 			{
 				gameTypeIcon.spriteName = goalExitInTime;
 				gameTypeLabel.text = mazeInfo.GetGoalDescription();

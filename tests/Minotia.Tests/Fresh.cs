@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Minotia.Tests
+{
+    /// <summary>Starts each test on an empty engine, a new PlayerPrefs file and no project installers.</summary>
+    static class Fresh
+    {
+        public static void Engine()
+        {
+            UnityEngine.Engine.Reset();
+            UnityEngine.Engine.Quiet = true;
+            UnityEngine.Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "minotia-tests-" + Guid.NewGuid().ToString("N") + ".json");
+            Zenject.ProjectCompositionRoot.InstallerTypes.Clear();
+        }
+    }
+}
