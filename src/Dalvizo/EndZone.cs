@@ -91,7 +91,7 @@ namespace Dalvizo
         /// </summary>
         public void UpdateColor(int keys)
         {
-            if (mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindAllKeys) || mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindAllKeysWithTimeCapsules))
+            if (mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindAllKeys) || mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindAllKeysWithTimeCapsules) || mazeController.GetMazeInfo().levelGoal.Equals(MazeData.LevelGoal.FindTeleportingArtefact))
             {
                 if (mazeController.GetCollectedKeyCount() == mazeController.GetKeyCount())
                 {

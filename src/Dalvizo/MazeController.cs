@@ -743,6 +743,7 @@ namespace Dalvizo
                     if (mazeInfo.levelGoal == MazeData.LevelGoal.FindTeleportingArtefact)
                     {
                         pcTransform = player.transform;
+                        if (!artefactFollower) artefactFollower = new GameObject("Artefact Follower").transform;
                         showMinimap = true;
                     }
                     else

@@ -50,7 +50,7 @@ namespace Amazon.Runtime.Internal
 
         static UnityRequestQueue()
         {
-            Engine.ResetEvent += () => { run++; Instance.mainThreadActions.Clear(); };
+            Engine.ResetEvent += () => { run++; Instance.mainThreadActions.Clear(); MainThreadPump.mainThread = null; };
         }
 
         public void ExecuteOnMainThread(Action action)
@@ -88,7 +88,7 @@ namespace Amazon.Runtime.Internal
     public class MainThreadPump : MonoBehaviour
     {
         static MainThreadPump pump;
-        static Thread mainThread;
+        internal static Thread mainThread;
 
         internal static void Ensure()
         {

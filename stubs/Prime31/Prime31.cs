@@ -54,6 +54,9 @@ public class EtceteraAndroidManager : MonoBehaviour
     void Update()
     {
         while (answers.Count > 0)
-            alertButtonClickedEvent?.Invoke(answers.Dequeue());
+        {
+            string button = answers.Dequeue();
+            alertButtonClickedEvent?.Invoke(button);
+        }
     }
 }

@@ -37,6 +37,8 @@ namespace UnityEngine
         public static string ResourcesPath { get => Resources.root; set { Resources.root = value; Resources.cache.Clear(); } }
         /// <summary>File PlayerPrefs lives in; default from MINOTIA_PLAYERPREFS. Setting it drops the loaded values.</summary>
         public static string PlayerPrefsPath { get => PlayerPrefs.FilePath; set => PlayerPrefs.FilePath = value; }
+        /// <summary>Folder Application.persistentDataPath gives; default from MINOTIA_DATA_PATH.</summary>
+        public static string PersistentDataPath { get => Application.persistentDataPath; set => Application.dataPath = value; }
 
         // ---- host API ----
         public static void RegisterScene(string name, Action build)

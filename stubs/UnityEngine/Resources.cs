@@ -30,8 +30,11 @@ namespace UnityEngine
                 try
                 {
                     using var doc = JsonDocument.Parse(File.ReadAllText(file));
-                    obj = Json.Asset(doc.RootElement, want, Path.GetFileName(path), File.ReadAllText(file));
+                    // Cached before it is filled, so an asset whose fields lead back to it (a pickup
+                    // prefab naming its own item) gets the same object, as in Unity.
+                    obj = Json.Asset(doc.RootElement, want, Path.GetFileName(path), File.ReadAllText(file), o => cache[path] = o);
                 }
+                catch { cache.Remove(path); throw; }
                 finally { Engine.buildingAsset--; }
                 if (obj == null) return null;
                 cache[path] = obj;
@@ -89,7 +92,7 @@ namespace UnityEngine
         {
             const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-            internal static Object Asset(JsonElement e, Type want, string name, string rawText)
+            internal static Object Asset(JsonElement e, Type want, string name, string rawText, Action<Object> made)
             {
                 Type t = e.ValueKind == JsonValueKind.Object && e.TryGetProperty("$type", out var tn) ? FindType(tn.GetString()) : null;
                 if (t == null)
@@ -98,7 +101,16 @@ namespace UnityEngine
                     else t = typeof(Component).IsAssignableFrom(want) ? typeof(GameObject) : want;
                     if (t == typeof(TextAsset)) return new TextAsset(rawText) { name = name };
                 }
-                var obj = (Object)ToValue(e, t);
+                Object obj;
+                if (t == typeof(GameObject)) obj = Prefab(e, made);
+                else if (typeof(Component).IsAssignableFrom(t)) obj = (Object)ToValue(e, t);
+                else
+                {
+                    obj = (Object)Serial.New(t);
+                    Serial.InitFields(obj);
+                    made(obj);
+                    Fill(obj, e);
+                }
                 if (obj != null && (obj.name == "" || obj is GameObject && !e.TryGetProperty("name", out _))) obj.name = name;
                 return obj;
             }
@@ -124,12 +136,13 @@ namespace UnityEngine
                 return obj;
             }
 
-            internal static GameObject Prefab(JsonElement e)
+            internal static GameObject Prefab(JsonElement e, Action<Object> made = null)
             {
                 Engine.buildingAsset++;
                 try
                 {
                     var go = Tree(e, null, new List<(Component, JsonElement)>(), out var fills);
+                    made?.Invoke(go);
                     foreach (var (c, je) in fills) Fill(c, je);
                     Serial.FillPlaceholders(go, 4);
                     return go;
@@ -172,6 +185,8 @@ namespace UnityEngine
                     if (p.Name == "$type") continue;
                     if (p.Name == "enabled" && target is Behaviour b) { b.enabledValue = p.Value.GetBoolean(); continue; }
                     if (p.Name == "name" && target is Object o && !(target is Component)) { o.name = p.Value.GetString(); continue; }
+                    // A field the data gives as null stays empty: no placeholder is made for it.
+                    if (p.Value.ValueKind == JsonValueKind.Null && target is Component kc) Serial.KeepEmpty(kc, p.Name);
                     var (type, set) = Member(target.GetType(), p.Name);
                     if (set == null) throw new InvalidOperationException("Resources: " + target.GetType().FullName + " has no field '" + p.Name + "'");
                     set(target, ToValue(p.Value, type));

@@ -157,11 +157,16 @@ namespace UnityEngine
             foreach (var ch in children) FillPlaceholders(ch.gameObject, depth);
         }
 
+        static readonly ConditionalWeakTable<Component, HashSet<string>> keptEmpty = new ConditionalWeakTable<Component, HashSet<string>>();
+        internal static void KeepEmpty(Component c, string field) => keptEmpty.GetOrCreateValue(c).Add(field);
+
         static void FillComponent(Component c, int depth)
         {
             if (depth <= 0 || c.destroyed) return;
+            keptEmpty.TryGetValue(c, out var kept);
             foreach (var f in Fields(c.GetType()))
             {
+                if (kept != null && kept.Contains(f.Name)) continue;
                 if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetCustomAttributes(true).Any(a => a.GetType().Name == "InjectAttribute")) continue;
                 Type t = f.FieldType;
                 if (f.GetValue(c) is Object o && o) continue;

@@ -37,7 +37,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string dataPath;
+        internal static string dataPath;
         public static string loadedLevelName { get; internal set; } = "";
         public static int loadedLevel { get; internal set; } = -1;
         public static bool isEditor => false;

@@ -8,14 +8,17 @@ using Xunit;
 
 namespace Minotia.Tests
 {
-    /// <summary>Starts each test on an empty engine, a new PlayerPrefs file and no project installers.</summary>
+    /// <summary>Starts each test on an empty engine, new PlayerPrefs and data folders and no project installers.</summary>
     static class Fresh
     {
         public static void Engine()
         {
             UnityEngine.Engine.Reset();
             UnityEngine.Engine.Quiet = true;
-            UnityEngine.Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "minotia-tests-" + Guid.NewGuid().ToString("N") + ".json");
+            string folder = Path.Combine(Path.GetTempPath(), "minotia-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            UnityEngine.Engine.PlayerPrefsPath = Path.Combine(folder, "playerprefs.json");
+            UnityEngine.Engine.PersistentDataPath = folder;
             Zenject.ProjectCompositionRoot.InstallerTypes.Clear();
         }
     }

@@ -73,7 +73,7 @@ namespace Minotia.View
 			// Hide all the UI panels (here, thanks to reflection, they must be fields on the subclass, rather than in a list, which allows us to name explicitly which ones are MinotiaView's)
 			FieldInfo[] fields = GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			foreach(FieldInfo field in fields) {
-				if(typeof(MinotiaView).IsAssignableFrom(field.FieldType)) {
+				if(field.FieldType == typeof(MinotiaView)) {
                     // The field called currentPanel is skipped, so that panel is not hidden.
                     if(field.Name != "currentPanel")
                     {

@@ -1,0 +1,80 @@
+using System.Linq;
+using System.Reflection;
+using Dalvizo;
+using Minotia.View;
+using MinotiaHost;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Minotia.Tests
+{
+    /// <summary>The start through the host's scene set-up: title screen, guest play to the level map, a level into the maze.</summary>
+    public class StartTests : System.IDisposable
+    {
+        // The menu shortens every screen transition through a static; other tests expect it as it was.
+        readonly float tweenLength = TransitionController.TWEEN_LENGTH;
+        public void Dispose() => TransitionController.TWEEN_LENGTH = tweenLength;
+
+        static void Launch(int frames)
+        {
+            Fresh.Engine();
+            Scenes.Register();
+            Scenes.Start();
+            Engine.Run(frames);
+        }
+
+        static T Showing<T>() where T : MinotiaView => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.state == ViewState.On);
+
+        static string Label(object view, string field) =>
+            ((UILabel)view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(view)).text;
+
+        static T Resolve<T>() => Object.FindObjectOfType<Zenject.SceneCompositionRoot>().Container.Resolve<T>();
+
+        static void Click(string button, int frames)
+        {
+            Assert.True(Scenes.Click(button), "no visible button " + button);
+            Engine.Run(frames);
+        }
+
+        [Fact]
+        public void StartReachesTheTitleScreen()
+        {
+            Launch(150);
+            Assert.Equal(Scenes.Menu, Application.loadedLevelName);
+            Assert.NotNull(Showing<LoginView>());
+            Assert.Equal(GameState.GameLocation.TITLE_SCREEN, GameState.CurrentGameLocation);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PlayAsGuestShowsTheLevelMap()
+        {
+            Launch(150);
+            Click("HandlePlayButtonClicked", 60);
+            var map = Showing<LevelSelectView>();
+            Assert.NotNull(map);
+            Assert.Equal(GameState.Instance.allMazeInfo.combinedMazeInfos.Count, map.GetComponentsInChildren<UIMazeButton>().Length);
+            Assert.Equal("5", Label(map, "HeartValueLabel"));
+            Assert.Equal(Resolve<IInventoryController>().GetCoins().ToString(), Label(Object.FindObjectOfType<CoinsView>(), "coinsLabel"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PickingALevelBuildsTheMaze()
+        {
+            Launch(150);
+            Click("HandlePlayButtonClicked", 60);
+            Click("HandleMazeButtonClicked0", 30);
+            Assert.NotNull(Showing<LevelInfoView>());
+            Click("HandlePlayButtonClicked", 150);
+            Assert.Equal(Scenes.Maze, Application.loadedLevelName);
+            Assert.NotNull(Showing<HeadsUpDisplayView>());
+            var maze = (MazeController)Resolve<IMazeController>();
+            Assert.True(maze.IsInitialized());
+            Assert.Equal(0, maze.GetMazeInfo().levelId);
+            Assert.NotEmpty(maze.tiles);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
