@@ -109,6 +109,7 @@ namespace MinotiaHost
             nav.failureView = View<FailureView>(nav, false);
             nav.quitterView = View<QuitterView>(nav, false);
             nav.comicView = View<ComicView>(nav, false);
+            nav.comicView.comicPages = Enumerable.Range(1, 3).Select(i => (Texture)new Texture2D { name = "ComicPage" + i }).ToArray();   // the story before the first level (blank art)
             Layers.SetLayerRecursively(ui, UILayer);
 
             if (maze) BuildMaze();

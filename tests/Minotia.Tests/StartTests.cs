@@ -67,7 +67,8 @@ namespace Minotia.Tests
             Click("HandlePlayButtonClicked", 60);
             Click("HandleMazeButtonClicked0", 30);
             Assert.NotNull(Showing<LevelInfoView>());
-            Click("HandlePlayButtonClicked", 150);
+            Click("HandlePlayButtonClicked", 30);
+            Click("HandleSkipButtonPressed", 150);   // the first level's comic
             Assert.Equal(Scenes.Maze, Application.loadedLevelName);
             Assert.NotNull(Showing<HeadsUpDisplayView>());
             var maze = (MazeController)Resolve<IMazeController>();
