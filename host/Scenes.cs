@@ -285,6 +285,12 @@ namespace MinotiaHost
             bonus.SetActive(false);
             Set(view, "bonusContainer", bonus.AddComponent<UIWidget>());
             bonus.AddComponent<TweenScale>().onFinished.Add(new EventDelegate(view, nameof(HeadsUpDisplayView.AwardBonus)));
+            foreach (var slot in new[] { "itemOneWidget", "itemTwoWidget", "itemThreeWidget", "itemFourWidget", "itemFiveWidget" })
+            {   // each item slot held its highlight circle, off until a tutorial points at it
+                var widget = Child(view.gameObject, slot).AddComponent<UIWidget>();
+                Set(view, slot, widget);
+                Child(widget.gameObject, "Highlight").AddComponent<CircleHighlightSettings>().gameObject.SetActive(false);
+            }
             return view;
         }
 
