@@ -50,7 +50,8 @@ namespace Amazon.Runtime.Internal
 
         static UnityRequestQueue()
         {
-            Engine.ResetEvent += () => { run++; Instance.mainThreadActions.Clear(); MainThreadPump.mainThread = null; };
+            // A reset starts a new run of the app on the thread that reset it: only that thread makes the pump.
+            Engine.ResetEvent += () => { run++; Instance.mainThreadActions.Clear(); MainThreadPump.mainThread = Thread.CurrentThread; };
         }
 
         public void ExecuteOnMainThread(Action action)

@@ -93,6 +93,8 @@ namespace UnityEngine
             inFrame = false; deferring = 0; loading = 0; buildingAsset = 0;
             pendingAwake.Clear();
             foreach (var go in objects.ToArray()) if (!go.destroyed && (object)go.transform.parent == null) Try(() => DestroyNow(go));
+            // What OnDestroy calls made while going (a singleton looked up again) goes too, unseen.
+            foreach (var o in objects.ToArray().Concat<Object>(components.ToArray())) o.destroyed = true;
             foreach (var so in scriptables.ToArray()) so.destroyed = true;
             pendingScene = null; objects.Clear(); assets.Clear(); components.Clear(); scriptables.Clear(); pendingStart.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); Resources.cache.Clear();
