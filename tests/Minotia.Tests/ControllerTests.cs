@@ -1,5 +1,3 @@
-using System.Linq;
-using System.Reflection;
 using Dalvizo;
 using Minotia.Controller;
 using Minotia.View;
@@ -11,25 +9,8 @@ using Object = UnityEngine.Object;
 namespace Minotia.Tests
 {
     /// <summary>Issue 5: the six view controllers at work in the host's scenes, wired by MainMenuNavigationController.</summary>
-    public class ControllerTests : System.IDisposable
+    public class ControllerTests : HostTests
     {
-        // The menu shortens every screen transition through a static; other tests expect it as it was.
-        readonly float tweenLength = TransitionController.TWEEN_LENGTH;
-        public void Dispose() => TransitionController.TWEEN_LENGTH = tweenLength;
-
-        static T Showing<T>() where T : MinotiaView => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.state == ViewState.On);
-
-        static string Label(object view, string field) =>
-            ((UILabel)view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(view)).text;
-
-        static T Resolve<T>() => Object.FindObjectOfType<Zenject.SceneCompositionRoot>().Container.Resolve<T>();
-
-        static void Click(string button, int frames)
-        {
-            Assert.True(Scenes.Click(button), "no visible button " + button);
-            Engine.Run(frames);
-        }
-
         /// <summary>Runs frames until view T is on screen, at most max.</summary>
         static T Until<T>(int max) where T : MinotiaView
         {
@@ -41,10 +22,7 @@ namespace Minotia.Tests
         /// <summary>A new player on the level map (guest play from the title screen).</summary>
         static void Map()
         {
-            Fresh.Engine();
-            Scenes.Register();
-            Scenes.Start();
-            Engine.Run(150);
+            Launch(150);
             Click("HandlePlayButtonClicked", 60);
         }
 

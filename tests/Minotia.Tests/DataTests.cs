@@ -10,11 +10,8 @@ using Object = UnityEngine.Object;
 namespace Minotia.Tests
 {
     /// <summary>Issue 7: the catalogue and its levels, loaded and built by the game's own code.</summary>
-    public class DataTests : IDisposable
+    public class DataTests : HostTests
     {
-        readonly float tweenLength = TransitionController.TWEEN_LENGTH;
-        public void Dispose() => TransitionController.TWEEN_LENGTH = tweenLength;
-
         static string Cell(Vector3 p) => Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.z);
         static string Has(bool on, string what) => on ? " " + what : "";
 

@@ -12,12 +12,8 @@ using Object = UnityEngine.Object;
 namespace Minotia.Tests
 {
     /// <summary>Issue 6: the maze's actors at work in the real levels, built and played through the host's maze scene.</summary>
-    public class MazeTests : IDisposable
+    public class MazeTests : HostTests
     {
-        // The menu shortens every screen transition through a static; other tests expect it as it was.
-        readonly float tweenLength = TransitionController.TWEEN_LENGTH;
-        public void Dispose() => TransitionController.TWEEN_LENGTH = tweenLength;
-
         MazeController maze;
         Player Player => maze.GetPlayer();
 
@@ -72,10 +68,8 @@ namespace Minotia.Tests
             });
         }
 
-        static T Resolve<T>() => Object.FindObjectOfType<Zenject.SceneCompositionRoot>().Container.Resolve<T>();
         static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
         static string Cells(IEnumerable<Vector3> path) => string.Join(" ", path.Select(p => Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.z)));
-        static T Showing<T>() where T : MinotiaView => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.state == ViewState.On);
         static bool Logged(string name) => Analytics.Events.Any(e => e.name == name);
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Dalvizo;
 using Minotia.View;
 using MinotiaHost;
@@ -10,33 +9,8 @@ using Object = UnityEngine.Object;
 namespace Minotia.Tests
 {
     /// <summary>The start through the host's scene set-up: title screen, guest play to the level map, a level into the maze.</summary>
-    public class StartTests : System.IDisposable
+    public class StartTests : HostTests
     {
-        // The menu shortens every screen transition through a static; other tests expect it as it was.
-        readonly float tweenLength = TransitionController.TWEEN_LENGTH;
-        public void Dispose() => TransitionController.TWEEN_LENGTH = tweenLength;
-
-        static void Launch(int frames)
-        {
-            Fresh.Engine();
-            Scenes.Register();
-            Scenes.Start();
-            Engine.Run(frames);
-        }
-
-        static T Showing<T>() where T : MinotiaView => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.state == ViewState.On);
-
-        static string Label(object view, string field) =>
-            ((UILabel)view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(view)).text;
-
-        static T Resolve<T>() => Object.FindObjectOfType<Zenject.SceneCompositionRoot>().Container.Resolve<T>();
-
-        static void Click(string button, int frames)
-        {
-            Assert.True(Scenes.Click(button), "no visible button " + button);
-            Engine.Run(frames);
-        }
-
         [Fact]
         public void StartReachesTheTitleScreen()
         {
