@@ -189,6 +189,7 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 			index++;
 			
 			friendWidget.gameObject.SetActive(true);
+			friendWidget.SetUserId(data.fbId);
 
 			if(facebookService.IsLoggedIn)
 			{

@@ -222,12 +222,27 @@ public static class FBStandIn
     public static string UserId = Environment.GetEnvironmentVariable("MINOTIA_FB_USER_ID") is { Length: > 0 } id ? id : "1000";
     public static string UserName = Environment.GetEnvironmentVariable("MINOTIA_FB_USER_NAME") is { Length: > 0 } n ? n : "Guest Player";
 
-    /// <summary>The signed-in user's friends (who use the app). Starts empty.</summary>
+    /// <summary>The signed-in user's friends (who use the app). Starts from the MINOTIA_FB_GRAPH file, else empty.</summary>
     public static readonly List<User> Friends = new List<User>();
 
     /// <summary>App requests: one entry per recipient (id "requestId_recipientId"). The user sees those whose
-    /// toId is theirs; the ones AppRequest sends are added here. Starts empty.</summary>
+    /// toId is theirs; the ones AppRequest sends are added here. Starts from the MINOTIA_FB_GRAPH file, else empty.</summary>
     public static readonly List<Request> Requests = new List<Request>();
+
+    /// <summary>Reads the file env MINOTIA_FB_GRAPH names: {"friends":[{"id","name"}],"apprequests":[{"id","from":{"id","name"},"data"}]},
+    /// the requests waiting for the user.</summary>
+    static FBStandIn()
+    {
+        if (Environment.GetEnvironmentVariable("MINOTIA_FB_GRAPH") is not { Length: > 0 } path) return;
+        var graph = JsonDocument.Parse(System.IO.File.ReadAllText(path)).RootElement;
+        string Text(JsonElement e, string name) => e.TryGetProperty(name, out var v) ? v.GetString() : null;
+        if (graph.TryGetProperty("friends", out var friends))
+            foreach (var f in friends.EnumerateArray()) Friends.Add(new User(Text(f, "id"), Text(f, "name")));
+        if (graph.TryGetProperty("apprequests", out var requests))
+            foreach (var r in requests.EnumerateArray())
+                Requests.Add(new Request { id = Text(r, "id"), fromId = Text(r.GetProperty("from"), "id"), fromName = Text(r.GetProperty("from"), "name"),
+                    toId = UserId, data = Text(r, "data") });
+    }
 
     /// <summary>Who the request dialog picks when a call names no recipients; null: every friend.</summary>
     public static List<string> PickRecipients;

@@ -173,6 +173,7 @@ namespace Minotia.Controller
         {
             dalvizoFacebookService.Logout();
             GameState.RemoveFacebookTokenFromCognito();
+            appModel.User.LoginType = UserLoginType.Manual;
             loginViewController.view.SetAsView();
         }
 

@@ -90,7 +90,7 @@ namespace Minotia.View
 		{
 			//If this is a send life request...
 			activeRequest = itemRequest;
-			if(activeRequest.requestType == ItemRequestType.Send){
+			if(activeRequest.requestType == ItemRequestType.AskFor){
 				if (ActionDoubleChoiceRequestEvent != null)
 				{
 					// Choosing NO still deletes the request, so a declined ask for a life does not
@@ -131,7 +131,7 @@ namespace Minotia.View
 					// Skips ids already shown, so calling this again for the same requests adds no
 					// second button.
 					if(!HasRequestItemWithId(item.id)){
-						if(item.requestType == ItemRequestType.Send){
+						if(item.requestType == ItemRequestType.AskFor){
 							UIFacebookMessageButton button = NGUITools.AddChild(facebookMessageGrid.gameObject, facebookMessagePrefab.gameObject).GetComponent<UIFacebookMessageButton>();
 							button.SetRequest(item, string.Format ("{0} needs extra lives! [EE9739]SEND ONE![-]", appDataModel.GetNameByFBID(item.fromId)));
 							button.gameObject.SetActive (true);
