@@ -44,7 +44,9 @@ namespace MinotiaHost
         {
             var rootGo = new GameObject("SceneCompositionRoot");
             rootGo.AddComponent<SceneCompositionRoot>().Installers = new MonoInstaller[] { rootGo.AddComponent<DalvizoInstaller>() };
-            new GameObject("MusicDispenser").AddComponent<MusicDispenser>();   // kept across scenes: the first one stays
+            var music = new GameObject("MusicDispenser").AddComponent<MusicDispenser>();   // kept across scenes: the first one stays
+            foreach (var f in Fields(typeof(MusicDispenser)).Where(f => f.FieldType == typeof(AudioClip)))
+                f.SetValue(music, AudioClip.Create(f.Name, 120 * 44100, 1, 44100, false));   // its tracks and sounds (blank, two minutes)
 
             // The UI stands far off the maze: the physics step ignores layers.
             var ui = new GameObject("UI Root");
@@ -69,6 +71,7 @@ namespace MinotiaHost
             // PrepareUIScreens hides the views held as MinotiaView; the scene kept the others off, but the coin counter,
             // which fades by alpha.
             var nav = Child(ui, "MainMenuNavigationController").AddComponent<MainMenuNavigationController>();
+            nav.buttonClickSound.clip = new AudioClip { name = "ButtonClick" };   // played by every button (blank art)
             var atlas = Child(ui, "Atlas").AddComponent<UIAtlas>();
             nav.loadingView = View<LoadingView>(nav);
             Set(nav.loadingView, "poses", Enumerable.Range(0, 9).Select(i => Child(nav.loadingView.gameObject, "Pose" + i).AddComponent<ModularTools.Pose>()).ToArray());
@@ -77,6 +80,7 @@ namespace MinotiaHost
             nav.levelSelectView = LevelMap(nav);
             nav.levelInfoView = GoalIcons(Leaderboard(View<LevelInfoView>(nav)), atlas);
             Popup(nav.levelInfoView, "infoPopup", "HandleCloseInfoButtonClicked");
+            Set(nav.levelInfoView, "starTextures", Stars(nav.levelInfoView.gameObject));
             foreach (var slot in new[] { "left:Left", "middle:Medium", "right:Right" }.Select(s => s.Split(':')))
             {   // Each item slot: its object holds the slot button, which is the frame sprite.
                 var item = Child(nav.levelInfoView.gameObject, slot[0] + "ItemObject");
@@ -86,7 +90,7 @@ namespace MinotiaHost
                 Set(nav.levelInfoView, slot[0] + "FrameTexture", button.gameObject.AddComponent<UISprite>());
             }
             nav.buyCurrencyView = Store(View<BuyCurrencyView>(nav));
-            nav.itemPurchasePopupView = View<ItemPurchasePopupView>(nav);
+            nav.itemPurchasePopupView = PurchasePopup(View<ItemPurchasePopupView>(nav));
             nav.refillLivesView = View<RefillLivesView>(nav);
             nav.messagesView = Messages(View<MessagesView>(nav));
             nav.sideMenuView = View<SideMenuView>(nav);
@@ -104,6 +108,7 @@ namespace MinotiaHost
             nav.gameOverWinView = Leaderboard(View<GameOverWinView>(nav, false));
             nav.gameOverRetryView = Leaderboard(View<GameOverRetryView>(nav, false));
             nav.gameOverOutOfTimeView = View<GameOverOutOfTimeView>(nav, false);
+            nav.gameOverOutOfTimeView.adsButtonObject = Button(nav.gameOverOutOfTimeView, nameof(GameOverOutOfTimeView.HandleWatchVideoForExtraTime)).gameObject;
             nav.gameOverOutOfLivesView = View<GameOverOutOfLivesView>(nav, false);
             nav.congratulationsView = View<CongratulationsView>(nav, false);
             nav.failureView = View<FailureView>(nav, false);
@@ -156,11 +161,18 @@ namespace MinotiaHost
                     string key = Regex.Replace(m.Name, "^Handle|(Clicked|Pushed|Pressed)$", "");
                     var same = fields.Where(f => string.Equals(f.Name, key, StringComparison.OrdinalIgnoreCase)).ToList();
                     if (same.Count == 0) same = fields.Where(f => key.EndsWith(f.Name, StringComparison.OrdinalIgnoreCase) || f.Name.EndsWith(key, StringComparison.OrdinalIgnoreCase)).Take(1).ToList();
-                    var button = Child(view.gameObject, m.Name).AddComponent<UIButton>();
-                    button.gameObject.AddComponent<BoxCollider>();
+                    var button = Button(view, m.Name);
                     foreach (var f in same) f.SetValue(view, button);
-                    button.onClick.Add(new EventDelegate(view, m.Name));
                 }
+        }
+
+        /// <summary>A new child button, named after the view method it calls.</summary>
+        static UIButton Button(MonoBehaviour view, string method)
+        {
+            var button = Child(view.gameObject, method).AddComponent<UIButton>();
+            button.gameObject.AddComponent<BoxCollider>();
+            button.onClick.Add(new EventDelegate(view, method));
+            return button;
         }
 
         /// <summary>A part of the view that starts hidden (alpha 0; a TweenAlpha field gets a panel with its fade),
@@ -212,7 +224,14 @@ namespace MinotiaHost
             var nodes = Child(map, "LevelNodeRoot").AddComponent<LevelNodeRoot>();
             Set(view, "levelNodeRoot", nodes);
             var button = Template<UIMazeButton>(nodes.gameObject, "HandleMazeButtonClicked", view, nameof(LevelSelectView.HandleMazeButtonClicked), "UIMazeButton.MazeDetails");
-            Set(button.GetComponent<UIMazeButton>(), "starTextures", Enumerable.Range(1, 3).Select(i => Child(button, "Star" + i).AddComponent<UISprite>()).ToArray());
+            Set(button.GetComponent<UIMazeButton>(), "starTextures", Stars(button));
+            // its friend markers, each the friend's picture, off until a friend is at that level
+            Set(button.GetComponent<UIMazeButton>(), "friendIndicators", Enumerable.Range(1, 4).Select(i =>
+            {
+                var marker = Child(button, "Friend" + i);
+                marker.SetActive(false);
+                return marker.AddComponent<UITexture>().transform;
+            }).ToArray());
             nodes.levelButtonPrefab = button.transform;
             view.mazeButtonPrefab = button.GetComponent<UIMazeButton>();
             // A node the scene held; the map makes its own nodes from the maze list at start.
@@ -221,6 +240,28 @@ namespace MinotiaHost
             nodes.firstLevelNode = node.AddComponent<LevelNode>();
             nodes.firstLevelNode.levelNodeRoot = nodes;
             nodes.firstLevelNode.mazeButton = view.mazeButtonPrefab;
+            return view;
+        }
+
+        /// <summary>Three star sprites; the view shows as many as the level's rating.</summary>
+        static UISprite[] Stars(GameObject parent) => Enumerable.Range(1, 3).Select(i =>
+        {
+            var star = Child(parent, "Star" + i).AddComponent<UISprite>();
+            star.spriteName = "Star";
+            return star;
+        }).ToArray();
+
+        /// <summary>The popup shows and hides its buy (with coins, and a second one with money), ad and OK (use) buttons, and sets
+        /// the OK button's caption; the wait button closes it, keeping the item for later.</summary>
+        static ItemPurchasePopupView PurchasePopup(ItemPurchasePopupView view)
+        {
+            var use = view.transform.Find(nameof(ItemPurchasePopupView.HandleUseButtonClicked));
+            Child(use.gameObject, "Label").AddComponent<UILabel>();
+            Set(view, "okayButton", use.GetComponent<UIButton>());
+            Set(view, "waitButton", Button(view, nameof(ItemPurchasePopupView.Hide)));
+            Set(view, "purchaseWithCoinsButton", view.transform.Find(nameof(ItemPurchasePopupView.HandleBuyButtonClicked)).gameObject.AddComponent<UIWidget>());
+            Set(view, "purchaseWithMoneyButton", Button(view, nameof(ItemPurchasePopupView.HandleBuyButtonClicked)).gameObject.AddComponent<UIWidget>());
+            Set(view, "purchaseWithAdButton", view.transform.Find(nameof(ItemPurchasePopupView.HandleAdButtonClicked)).gameObject.AddComponent<UIWidget>());
             return view;
         }
 
@@ -285,11 +326,15 @@ namespace MinotiaHost
             bonus.SetActive(false);
             Set(view, "bonusContainer", bonus.AddComponent<UIWidget>());
             bonus.AddComponent<TweenScale>().onFinished.Add(new EventDelegate(view, nameof(HeadsUpDisplayView.AwardBonus)));
-            foreach (var slot in new[] { "itemOneWidget", "itemTwoWidget", "itemThreeWidget", "itemFourWidget", "itemFiveWidget" })
-            {   // each item slot held its highlight circle, off until a tutorial points at it
-                var widget = Child(view.gameObject, slot).AddComponent<UIWidget>();
-                Set(view, slot, widget);
-                Child(widget.gameObject, "Highlight").AddComponent<CircleHighlightSettings>().gameObject.SetActive(false);
+            var slots = new[] { "itemOne", "itemTwo", "itemThree", "itemFour", "itemFive" };
+            for (int i = 0; i < slots.Length; i++)
+            {   // each item slot held its icon (the first three the view sets) with its highlight circle, off until a tutorial points at it
+                var widget = Child(view.gameObject, slots[i] + "Widget").AddComponent<UIWidget>();
+                Set(view, slots[i] + "Widget", widget);
+                var icon = Child(widget.gameObject, "Icon").AddComponent<UISprite>();
+                icon.width = icon.height = 96;
+                if (i < 3) Set(view, slots[i] + "Texture", icon);
+                Child(icon.gameObject, "Highlight").AddComponent<CircleHighlightSettings>().gameObject.SetActive(false);
             }
             return view;
         }
@@ -323,10 +368,13 @@ namespace MinotiaHost
 
         static bool Visible(Component c) => c && c.gameObject.activeInHierarchy && Alpha(c.transform) > 0.01f;
 
-        /// <summary>The screen as text: each visible view (and the alert), then its visible labels and buttons.</summary>
+        /// <summary>The screen as text: the sounds playing, each visible view (and the alert), then its visible labels,
+        /// buttons and named sprites.</summary>
         public static string Show()
         {
             var sb = new StringBuilder("[" + Application.loadedLevelName + "]\n");
+            var sounds = Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.volume > 0f).Select(s => s.clip.name).ToList();
+            if (sounds.Count > 0) sb.Append("playing: ").Append(string.Join(", ", sounds)).Append('\n');
             var views = Object.FindObjectsOfType<MinotiaView>().Cast<MonoBehaviour>().Concat(Object.FindObjectsOfType<AlertView>()).Where(Visible);
             foreach (var view in views)
             {
@@ -345,6 +393,8 @@ namespace MinotiaHost
                 if (label && label.text.Length > 0) sb.Append("  ").Append(c.name).Append(": \"").Append(label.text.Replace("\n", " / ")).Append("\"\n");
                 var button = c.GetComponent<UIButton>();
                 if (button && button.isEnabled && button.onClick.Any(d => d.methodName != "PlayClickSound")) sb.Append("  [").Append(c.name).Append("]\n");
+                var sprite = c.GetComponent<UISprite>();
+                if (sprite && !button && sprite.spriteName.Length > 0) sb.Append("  ").Append(c.name).Append(" <").Append(sprite.spriteName).Append(">\n");
                 Walk(c, sb);
             }
         }

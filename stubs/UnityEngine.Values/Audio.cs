@@ -3,11 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>A clip's length comes from its samples and frequency (AudioClip.Create); a placeholder clip has length 0.</summary>
+    /// <summary>A clip's length comes from its samples and frequency (AudioClip.Create); a blank placeholder clip lasts one second.</summary>
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
+        public int samples { get; private set; } = 44100;
+        public int frequency { get; private set; } = 44100;
         public int channels { get; private set; } = 1;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 

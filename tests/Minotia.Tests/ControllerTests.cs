@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Dalvizo;
 using Minotia.Controller;
 using Minotia.View;
@@ -8,7 +10,9 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 5: the six view controllers at work in the host's scenes, wired by MainMenuNavigationController.</summary>
+    /// <summary>Issue 5: the six view controllers at work in the host's scenes, wired by MainMenuNavigationController.
+    /// Issue 11: the scene's values they rest on: level info's stars, the item popup's and out-of-time buttons, the map's
+    /// friend markers, the HUD's highlight ring, music and sounds.</summary>
     public class ControllerTests : HostTests
     {
         /// <summary>Runs frames until view T is on screen, at most max.</summary>
@@ -38,6 +42,96 @@ namespace Minotia.Tests
             Click("HandleNext_TextureClicked", 30);
             Assert.Equal(Scenes.Maze, Application.loadedLevelName);
             return (MazeController)Resolve<IMazeController>();
+        }
+
+        static string[] Playing() => Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.volume > 0f).Select(s => s.clip.name).ToArray();
+
+        [Fact]
+        public void AWonLevelsInfoShowsItsStarsGoalAndItems()
+        {
+            Launch(150);
+            PlayerPrefs.SetInt("MAZE_1_COMPLETED", 1);
+            PlayerPrefs.SetInt("MAZE_1_SCORE", 50000);
+            PlayerPrefs.SetInt("MAZE_1_STAR_RATING", 2);
+            Click("HandlePlayButtonClicked", 60);
+            Click("HandleMazeButtonClicked0", 30);
+            var info = Until<LevelInfoView>(1);
+            Assert.Equal(new[] { true, true, false }, info.GetComponentsInChildren<UISprite>(true).Where(s => s.name.StartsWith("Star")).Select(s => s.gameObject.activeSelf));
+            Assert.Equal("FIND THE PORTAL", Label(info, "gameTypeLabel"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PopupBuysWithCoinsAndGivesOneAdItemADay()
+        {
+            Map();
+            var inventory = Resolve<IInventoryController>();
+            Click("HandleMazeButtonClicked0", 30);
+            Click("HandleLeftItem_TextureClicked", 30);
+            var popup = Until<ItemPurchasePopupView>(1);
+            var item = popup.GetItemData();
+            int coins = inventory.GetCoins(), count = inventory.GetCount(item);
+            Click("HandleBuyButtonClicked", 30);
+            Assert.Equal("Powerup PURCHASED!", Label(popup, "Frame_Texture_TitleLabel"));
+            Assert.Equal((coins - item.price, count + item.purchasedAmount), (inventory.GetCoins(), inventory.GetCount(item)));
+            Assert.Equal("OK", popup.GetComponentsInChildren<UILabel>().Single(l => l.transform.parent.name == "HandleUseButtonClicked").text);
+            Assert.False(Scenes.Click("HandleBuyButtonClicked") || Scenes.Click("HandleAdButtonClicked"));
+
+            Click("HandleUseButtonClicked", 30);
+            Click("HandleMediumItem_TextureClicked", 30);
+            Click("HandleAdButtonClicked", 30);
+            Assert.Equal(1, inventory.GetCount(Until<ItemPurchasePopupView>(1).GetItemData()));
+            Click("HandleUseButtonClicked", 30);
+            Click("HandleRightItem_TextureClicked", 30);
+            Assert.NotNull(Until<ItemPurchasePopupView>(1));
+            Assert.False(Scenes.Click("HandleAdButtonClicked"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AFriendsProgressShowsTheirMarkerAndPictureOnTheLevelTheyReached()
+        {
+            Map();
+            var app = Resolve<ApplicationModel>();
+            app.OnFacebookGetFriendsComplete(new List<FriendData> { new FriendData { id = "2000", name = "Chloe" } });
+            app.SetFriendsLevelData(new List<PlayerLevelDataVO> { new PlayerLevelDataVO { allData = { new PlayerLevelData("2000", 0, "0_41000") } } });
+            Object.FindObjectOfType<LevelNodeRoot>().SetFriendsProgress();
+            var marker = Object.FindObjectsOfType<UIMazeButton>().Single(b => b.MazeDetails.GetMazeInfo().levelId == 1).transform.Find("Friend1");
+            Assert.True(marker.gameObject.activeSelf);
+            Assert.NotNull(marker.GetComponent<UITexture>().mainTexture);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void MenuAndMazePlayTheirTracksClicksAndCoinsTheirSoundsAndMutingSilencesTheMusic()
+        {
+            Map();
+            Assert.Contains("track1", Playing());
+            Click("HandleMenuButtonClicked", 2);
+            Assert.Contains("ButtonClick", Playing());
+            Click("HandleMusicButtonClicked", 30);
+            Assert.DoesNotContain("track1", Playing());
+
+            var maze = Maze();
+            Assert.Contains("track2", Playing());
+            var inventory = Resolve<IInventoryController>();
+            Minotia.Pool.Pool.Spawn(inventory.GetCoinData().pickupPrefab, maze.GetPlayer().Position, Quaternion.identity).Inject(inventory, maze);
+            Engine.Run(2);
+            Assert.Contains("CollectSound", Playing());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheHudsHighlightRingTakesTheSizeOfItsItemsIcon()
+        {
+            Maze();
+            var ring = Object.FindObjectOfType<HeadsUpDisplayView>().GetComponentsInChildren<CircleHighlightSettings>(true)[3];
+            Object.FindObjectOfType<HeadsUpDisplayView>().ActivateItemAlert(4);   // the Athena's Way tutorial's OK
+            Engine.Frame();
+            Assert.True(ring.gameObject.activeInHierarchy);
+            Assert.Equal(96f, ring.circleSize);
+            Assert.Equal(96f * 0.8f, ring.moveParticle.m_Range, 3);
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -99,6 +193,12 @@ namespace Minotia.Tests
             Until<FailureView>(60 * 30 + 120);   // the first level's 60 s run out
             Until<GameOverOutOfTimeView>(60);
             Assert.Null(Showing<FailureView>());
+            int coins = Resolve<IInventoryController>().GetCoins();
+            Click("HandleWatchVideoForExtraTime", 30);   // the ad, watched, gives 30 s
+            Assert.Null(Showing<GameOverOutOfTimeView>());
+            var maze = Resolve<IMazeController>();
+            Assert.InRange(maze.GetTargetTime() - maze.GetCurrentTime(), 28f, 30f);
+            Assert.Equal(coins, Resolve<IInventoryController>().GetCoins());
 
             Maze();
             Object.FindObjectOfType<MainMenuNavigationController>().HandleGameOverOutOfLives();
