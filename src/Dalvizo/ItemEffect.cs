@@ -91,8 +91,8 @@ namespace Dalvizo
     }
 
     /// <summary>
-    /// Returns null when the item has no active particle, and callers that Despawn the result need
-    /// one. With reparent set to false the particle stays in world space so it can move on its own.
+    /// Returns null when the item has no active particle. With reparent set to false the particle
+    /// stays in world space so it can move on its own.
     /// </summary>
     protected Transform AddActiveEffect(bool reparent = true)
     {

@@ -1963,7 +1963,7 @@ namespace Dalvizo
             switch (mazeInfo.levelGoal)
             {
                 case MazeData.LevelGoal.FindTeleportingArtefact:
-                    ArtifactLocation aLoc = GetRandomArtefact();
+                    ArtifactLocation aLoc = currentArtefact;
                     aLoc.artefact.MoveToLocation(startZone.position + Vector3.up * 0.2f + startZone.forward * 2f, true);
                     yield return new WaitForSeconds(1.5f);
                     aLoc.artefact.MoveToLocation(aLoc.transform.position, false);

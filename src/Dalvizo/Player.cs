@@ -169,6 +169,9 @@ namespace Dalvizo
 
             Vector3 jumpLocation = transform.position;
             Vector3 portal = endZone.transform.position;
+            // Out of the physics while it jumps: the arc rises above the exit's trigger and would
+            // enter it again as it comes down.
+            GetComponent<Collider>().enabled = false;
 
             for (float t = 0f; t < 1f; t += Time.deltaTime / PORTAL_JUMP_TIME)
             {

@@ -238,6 +238,7 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
+    public class ParticleSystemRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {

@@ -11,7 +11,8 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 6: the maze's actors at work in the real levels, built and played through the host's maze scene.</summary>
+    /// <summary>Issue 6: the maze's actors at work in the real levels, built and played through the host's maze scene.
+    /// Issue 13: time capsules, the teleporting key's first spot, one win per exit, a power-up pressed twice, pause and PLAY, the stone's orbiter.</summary>
     public class MazeTests : HostTests
     {
         MazeController maze;
@@ -87,6 +88,9 @@ namespace Minotia.Tests
             Run(0.5f);
 
             Assert.False(maze.GetGates()[0].isLocked);
+            var orbiting = Player.stonesInPossession.Single();   // the stone's effect circles the player in its gate's colour
+            Assert.Equal(Player.stoneOrbiter.transform, orbiting.Value.parent);
+            Assert.Equal(orbiting.Key, orbiting.Value.GetComponent<Renderer>().material.GetColor("_BaseColor"));
             Assert.Equal("1,5 1,4 1,3 2,3 3,3 4,3 5,3 6,3 7,3 7,2 7,1 6,1 5,1 4,1 3,1", drawn());
             Assert.Empty(Engine.Exceptions);
         }
@@ -206,6 +210,69 @@ namespace Minotia.Tests
             Assert.NotNull(Showing<CongratulationsView>());
             Assert.True(maze.GetMazeInfo().HasBeenCompleted() && maze.GetMazeInfo().nextMaze.HasBeenUnlocked());
             Assert.True(inventory.GetCoins() > coins);
+            Assert.Equal(true, Analytics.Events.Single(e => e.name == "OnBonusCoinsAwarded").data["first_completion"]);   // the jump's arc entered the exit once
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TimeCapsuleAddsKronosBlessingsTime()
+        {
+            maze = Play(3);   // Maze 4 (FindExitInTimeWithTimeCapsules)
+            var capsule = maze.GetTimeCapsules()[0].transform.position;
+            float time = maze.GetCurrentTime();
+            Player.transform.position = new Vector3(capsule.x, Player.Position.y, capsule.z);
+            Run(2);   // the pickup, then the follower's cast
+            Assert.Equal(time + 2 - 60, maze.GetCurrentTime(), 1);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TeleportingKeyStartsWhereTheCompassPoints()
+        {
+            maze = Play(2);   // Maze 3 (FindTeleportingArtefact): three spots, each in another heading from the start
+            Run(3);
+            var key = Object.FindObjectOfType<Artefact>().transform;
+            Assert.Equal(maze.CompassHeading(Player.transform, Camera.main.transform, key), maze.GetPlayerToArtefactHeading());
+        }
+
+        [Fact]
+        public void PowerUpPressedAgainDuringItsCastStillGivesEachItsEffect()
+        {
+            maze = Play(0);
+            var inventory = Resolve<IInventoryController>();
+            inventory.AddItem(inventory.GetKronosBlessingData(), 2);
+            float time = maze.GetCurrentTime();
+            Assert.True(Scenes.Click("HandleKronosBlessingButtonPushed"));
+            Run(0.5f);
+            Assert.True(Scenes.Click("HandleKronosBlessingButtonPushed"));
+            Run(1.5f);
+            Assert.Equal(time + 2 - 120, maze.GetCurrentTime(), 1);
+            Assert.Equal(0, inventory.GetKronosBlessingCount());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void HudPauseStopsTheClockAndPlayResumesIt()
+        {
+            maze = Play(0);
+            Assert.True(Scenes.Click("HandlePauseButtonPushed"));
+            float time = maze.GetCurrentTime();
+            Run(1);
+            Assert.NotNull(Showing<PauseView>());
+            Assert.Equal(time, maze.GetCurrentTime());
+
+            Assert.True(Scenes.Click("HandleResumeButtonPushed"));
+            Run(1);
+            Assert.Null(Showing<PauseView>());
+            Assert.NotNull(Showing<HeadsUpDisplayView>());
+            Assert.Equal(time + 1, maze.GetCurrentTime(), 1);
+
+            Assert.True(Scenes.Click("HandleMenuButtonClicked"));   // the side menu pauses and shows the view without pushing it
+            Run(1);
+            Assert.True(Scenes.Click("HandleResumeButtonPushed"));
+            Run(1);
+            Assert.Null(Showing<PauseView>());
+            Assert.False(maze.IsPaused());
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -21,7 +21,7 @@ namespace Minotia.Controller {
 		public IGameManager gameManager;
 
 		/// <summary>
-		/// These fields are not injected and must be assigned before Quit is used.
+		/// These fields are not injected and must be assigned before Resume or Quit is used.
 		/// </summary>
 		public SideMenuViewController sideMenuViewController;
 		public PauseViewController pauseViewController;
@@ -49,7 +49,12 @@ namespace Minotia.Controller {
             base.ViewWillAppear();
         }
 
-		public void HandleResumeButtonPushedEvent() { }
+		public void HandleResumeButtonPushedEvent() {
+			this.sideMenuViewController.HandleResumeButtonPushed();
+			// Shown by the HUD's pause button, the view was pushed: popping it brings the HUD back.
+			this.mView.PopView();
+			this.gameManager.ResumeGame();
+		}
 
         /// <summary>
         /// The scene load is deferred to the loading view's appear event, so the loading screen

@@ -17,11 +17,13 @@ namespace Minotia.Pool
         }
 
         /// <summary>
-        /// Hands instance back to its pool after delay seconds.
+        /// Hands instance back to its pool after delay seconds; with no instance (an effect whose
+        /// particle was never spawned) there is nothing to hand back.
         /// </summary>
         public static void Despawn(this Transform instance, float delay = 0f)
         {
-            Pool.Despawn(instance, delay);
+            if (instance)
+                Pool.Despawn(instance, delay);
         }
     }
 }

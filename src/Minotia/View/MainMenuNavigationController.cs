@@ -175,6 +175,7 @@ namespace Minotia.View {
 			itemPurchasePopupViewController.coinsViewController = coinsViewController;
 			headsUpDisplayViewController.coinsViewController = coinsViewController;
 			headsUpDisplayViewController.sideMenuViewController = sideMenuViewController;
+			headsUpDisplayViewController.pauseViewController = pauseViewController;
 			
 			gameOverRetryViewController.coinsViewController = coinsViewController;
 			gameOverRetryViewController.sideMenuViewController = sideMenuViewController;
