@@ -369,7 +369,7 @@ namespace MinotiaHost
         static bool Visible(Component c) => c && c.gameObject.activeInHierarchy && Alpha(c.transform) > 0.01f;
 
         /// <summary>The screen as text: the sounds playing, each visible view (and the alert), then its visible labels,
-        /// buttons and named sprites.</summary>
+        /// buttons and named sprites and textures.</summary>
         public static string Show()
         {
             var sb = new StringBuilder("[" + Application.loadedLevelName + "]\n");
@@ -394,7 +394,8 @@ namespace MinotiaHost
                 var button = c.GetComponent<UIButton>();
                 if (button && button.isEnabled && button.onClick.Any(d => d.methodName != "PlayClickSound")) sb.Append("  [").Append(c.name).Append("]\n");
                 var sprite = c.GetComponent<UISprite>();
-                if (sprite && !button && sprite.spriteName.Length > 0) sb.Append("  ").Append(c.name).Append(" <").Append(sprite.spriteName).Append(">\n");
+                var art = sprite ? sprite.spriteName : c.GetComponent<UITexture>() is { mainTexture: { } texture } ? texture.name : "";
+                if (!button && art.Length > 0) sb.Append("  ").Append(c.name).Append(" <").Append(art).Append(">\n");
                 Walk(c, sb);
             }
         }

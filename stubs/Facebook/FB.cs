@@ -89,7 +89,7 @@ public static class FB
         if (edge == "picture" && method == HttpMethod.GET)
         {
             // Pictures are public on the Graph, so they answer without a session.
-            if (callback != null) callback(new FBResult(string.Empty, null, FBStandIn.BlankPicture()));
+            if (callback != null) callback(new FBResult(string.Empty, null, FBStandIn.BlankPicture(node)));
             return;
         }
         if (!IsLoggedIn) { Answer(callback, null, "An active access token must be used to query information about the current user."); return; }
@@ -249,7 +249,8 @@ public static class FBStandIn
 
     internal static long lastRequestId = 100000;
 
-    public static Texture2D BlankPicture() { return new Texture2D(); }
+    /// <summary>A blank picture (art is not here), named after whose it is.</summary>
+    public static Texture2D BlankPicture(string userId) { return new Texture2D { name = userId + "/picture" }; }
 
     /// <summary>Back to a fresh start: not initialised, logged out, no friends or requests.</summary>
     public static void Reset()
