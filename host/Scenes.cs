@@ -97,6 +97,9 @@ namespace MinotiaHost
             nav.coinsView.GetComponent<UIPanel>().alpha = 0f;
             Set(nav.coinsView, "alphaTween", nav.coinsView.GetComponent<TweenAlpha>());
             nav.coinsView.coinsButton.gameObject.AddComponent<UIShake>();
+            var pulse = Child(nav.coinsView.gameObject, "scaleTween").AddComponent<TweenScale>();   // the coin icon's pulse held its highlight circle
+            Set(nav.coinsView, "scaleTween", pulse);
+            Child(pulse.gameObject, "Highlight").AddComponent<CircleHighlightSettings>().gameObject.SetActive(false);
             nav.settingsView = View<SettingsView>(nav, false);
             Popup(nav.settingsView, "aboutPopup", "CloseAboutButtonClicked");
             nav.headsUpDisplayView = Hud(View<HeadsUpDisplayView>(nav, false));

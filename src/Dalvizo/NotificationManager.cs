@@ -376,10 +376,10 @@ namespace Dalvizo
             //Reschedule
             if (CurrentLives <= LOW_LIFE_ALERT_THRESHOLD && NotificationsEnabled)
             {
-                // With a threshold of 2 this gives 90 seconds at 2 lives, 120 at 1 and 150 at 0;
-                // the result grows as lives drop and is never zero or negative while lives stay at
-                // or below 5.
-                int timeToNotify = (int) ( (5 - CurrentLives) * 30f ); 
+                // One life comes back every HEART_COOLDOWN_MINS (30) minutes, so this gives 90
+                // minutes at 2 lives, 120 at 1 and 150 at 0; the result grows as lives drop and is
+                // never zero or negative while lives stay at or below 5.
+                int timeToNotify = (int) ( (5 - CurrentLives) * InventoryController.HEART_COOLDOWN_MINS * 60f ); 
                 LowLifeNotificationID = ScheduleLocalNotification(timeToNotify, eNotificationRepeatInterval.NONE, true, "All your lives have fully regenerated! Hades has nothing on you! PLAY NOW!");
             }
         }

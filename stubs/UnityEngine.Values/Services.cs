@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): UI.Image, Advertisements (shows nothing, reports ads watched), Analytics (recorded, logged).
+// Stand-in for the Unity engine (UnityEngine): UI.Image, Advertisements (shows nothing, reports ads watched on a later frame), Analytics (recorded, logged).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -36,7 +37,24 @@ namespace UnityEngine.Advertisements
         public string gamerSid { get; set; }
     }
 
-    /// <summary>Ready once initialised; Show reports Finished at once (Failed when not initialised).</summary>
+    /// <summary>The hidden object ads play on (made on first use, kept across scenes), so they answer on later frames.</summary>
+    internal class AdPlayer : MonoBehaviour
+    {
+        static AdPlayer instance;
+
+        internal static void Play(IEnumerator ad)
+        {
+            if (!instance)
+            {
+                var go = new GameObject("AdPlayer");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AdPlayer>();
+            }
+            instance.StartCoroutine(ad);
+        }
+    }
+
+    /// <summary>Ready once initialised; Show reports Finished on the next frame (Failed at once when not initialised).</summary>
     public static class Advertisement
     {
         static Advertisement() { Engine.ResetEvent += Reset; }
@@ -69,8 +87,14 @@ namespace UnityEngine.Advertisements
                 return;
             }
             isShowing = true;
-            try { showOptions?.resultCallback?.Invoke(ShowResult.Finished); }
-            finally { isShowing = false; }
+            AdPlayer.Play(Finish(showOptions));
+        }
+
+        static IEnumerator Finish(ShowOptions showOptions)
+        {
+            yield return null;
+            isShowing = false;
+            showOptions?.resultCallback?.Invoke(ShowResult.Finished);
         }
 
         /// <summary>Back to not initialised (for tests and Engine resets).</summary>

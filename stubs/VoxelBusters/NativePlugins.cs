@@ -1,9 +1,11 @@
 // Stand-in for VoxelBusters Native Plugins (NPBinding: notifications, UI dialogs, utility): local
-// notifications are kept in memory; an alert dialog answers at once with the button
-// NPBindingUI.answerButtonIndex picks (the first by default); a store link goes to Application.OpenURL.
+// notifications are kept in memory, the permission given for them in a file (as the device keeps it);
+// an alert dialog answers at once with the button NPBindingUI.answerButtonIndex picks (the first by
+// default); a store link goes to Application.OpenURL.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 // Named in usings only: the markers make the assembly export these namespaces.
@@ -90,17 +92,20 @@ namespace VoxelBusters.NativePlugins
         public static event ReceivedNotificationResponse DidReceiveLocalNotificationEvent;
         public static event ReceivedNotificationResponse DidReceiveRemoteNotificationEvent;
 
-        NotificationType enabledTypes = NotificationType.None;
-        int nextId;
+        /// <summary>The permission once given, kept across launches in the persistent data folder.</summary>
+        static string PermissionFile => Path.Combine(Application.persistentDataPath, "notification-types.txt");
 
         /// <summary>Scheduled local notifications by id.</summary>
         public readonly Dictionary<string, CrossPlatformNotification> ScheduledNotifications = new Dictionary<string, CrossPlatformNotification>();
 
         public bool RegisteredForRemoteNotifications { get; private set; }
 
-        public void RegisterNotificationTypes(NotificationType _notificationTypes) { enabledTypes = _notificationTypes; }
+        public void RegisterNotificationTypes(NotificationType _notificationTypes) { File.WriteAllText(PermissionFile, _notificationTypes.ToString()); }
 
-        public NotificationType EnabledNotificationTypes() { return enabledTypes; }
+        public NotificationType EnabledNotificationTypes()
+        {
+            return File.Exists(PermissionFile) ? Enum.Parse<NotificationType>(File.ReadAllText(PermissionFile)) : NotificationType.None;
+        }
 
         /// <summary>No push server here: registration fails with an error at once.</summary>
         public void RegisterForRemoteNotifications()
@@ -113,8 +118,9 @@ namespace VoxelBusters.NativePlugins
 
         public string ScheduleLocalNotification(CrossPlatformNotification _notification)
         {
-            string id = "local-" + (++nextId);
+            string id = "local-" + Guid.NewGuid().ToString("N");   // unique across launches, as the device's ids
             ScheduledNotifications[id] = _notification;
+            Debug.Log("Notification " + id + " scheduled for " + _notification.FireDate + ": " + _notification.AlertBody);
             return id;
         }
 

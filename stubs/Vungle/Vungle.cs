@@ -1,5 +1,6 @@
-// Stand-in for the Vungle SDK: an ad network that shows nothing; a played ad reports itself started, ended and watched in full.
+// Stand-in for the Vungle SDK: an ad network that shows nothing; a played ad reports itself started, then ended and watched in full, on later frames.
 using System;
+using System.Collections;
 
 public static class Vungle
 {
@@ -20,11 +21,18 @@ public static class Vungle
         return true;
     }
 
-    /// <summary>Shows nothing: at once raises started, ended, then viewed (watched to the end).</summary>
+    /// <summary>Shows nothing: raises started on the next frame, then ended and viewed (watched to the end) on the one after.</summary>
     public static void playAd()
     {
         UnityEngine.Debug.Log("Vungle stand-in: playing ad");
+        UnityEngine.Advertisements.AdPlayer.Play(Play());
+    }
+
+    static IEnumerator Play()
+    {
+        yield return null;
         onAdStartedEvent?.Invoke();
+        yield return null;
         onAdEndedEvent?.Invoke();
         onAdViewedEvent?.Invoke(adDuration, adDuration);
     }

@@ -13,7 +13,8 @@ using Zenject;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 4: the game's own helpers at work in its saves, inventory and rating request.</summary>
+    /// <summary>Issue 4: the game's own helpers at work in its saves, inventory and rating request.
+    /// Issue 14: the low-lives reminder when the lives are full; the notification permission kept across launches.</summary>
     public class GameTests
     {
         [Fact]
@@ -98,7 +99,7 @@ namespace Minotia.Tests
             Assert.InRange(inventory.GetHeartCooldown(), 29.9f, 30f);
             var reminder = Assert.Single(NPBinding.NotificationService.ScheduledNotifications.Values,
                 n => n.RepeatInterval == eNotificationRepeatInterval.NONE);
-            Assert.Equal(DateTime.Now.AddSeconds(90), reminder.FireDate, TimeSpan.FromSeconds(5));
+            Assert.Equal(DateTime.Now.AddMinutes(90), reminder.FireDate, TimeSpan.FromSeconds(5));
 
             Game.Away(TimeSpan.FromMinutes(65));
             inventory = Game.Scene(relaunch: true).Resolve<IInventoryController>();
@@ -110,6 +111,18 @@ namespace Minotia.Tests
             inventory = Game.Scene(relaunch: true).Resolve<IInventoryController>();
             Engine.Frame();
             Assert.Equal(InventoryController.MAX_LIVES, inventory.GetLives());
+        }
+
+        [Fact]
+        public void NotificationsOnStayOnAfterARelaunchWhichSchedulesTheWeeklyReminderAgain()
+        {
+            Game.Scene();
+            NotificationManager.TurnOnNotifications();
+
+            Game.Scene(relaunch: true);
+
+            Assert.True(NotificationManager.NotificationsEnabled);
+            Assert.Single(NPBinding.NotificationService.ScheduledNotifications.Values, n => n.RepeatInterval == eNotificationRepeatInterval.WEEK);
         }
 
         class CountingRatingService : IRatingService

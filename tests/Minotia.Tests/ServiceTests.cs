@@ -5,14 +5,16 @@ using Dalvizo;
 using Minotia.Services;
 using Minotia.View;
 using UnityEngine;
+using UnityEngine.Analytics;
 using VoxelBusters.NativePlugins;
 using Xunit;
 using ObjectPool = Minotia.Pool.Pool;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 3: the jobs the game's files carry through the library stand-ins.</summary>
-    public class ServiceTests
+    /// <summary>Issue 3: the jobs the game's files carry through the library stand-ins.
+    /// Issue 14: an ad answering on later frames, after the game set its state.</summary>
+    public class ServiceTests : HostTests
     {
         [Fact]
         public void PoolDespawnsACopyAfterItsDelayAndSpawnsItAgain()
@@ -175,7 +177,7 @@ namespace Minotia.Tests
 
             Assert.True(NotificationManager.NotificationsEnabled);
             var weekly = scheduled.Single(n => n.Value.RepeatInterval == eNotificationRepeatInterval.WEEK);
-            var nextDay = scheduled.Single(n => n.Value.RepeatInterval == eNotificationRepeatInterval.NONE && n.Value.FireDate > DateTime.Now.AddHours(1));
+            var nextDay = scheduled.Single(n => n.Value.RepeatInterval == eNotificationRepeatInterval.NONE && n.Value.FireDate > DateTime.Now.AddHours(3));
             Assert.Equal(DateTime.Today.AddDays(7).AddHours(20), weekly.Value.FireDate, TimeSpan.FromSeconds(2));
             Assert.Equal(DateTime.Today.AddDays(1).AddHours(20), nextDay.Value.FireDate, TimeSpan.FromSeconds(2));
 
@@ -189,6 +191,22 @@ namespace Minotia.Tests
             Assert.False(NotificationManager.NotificationsEnabled);
             NotificationManager.GameLaunched();
             Assert.Empty(scheduled);
+        }
+
+        [Fact]
+        public void AnAdForExtraTimeIsLoggedStartedThenCompletedAtTheContinueOffer()
+        {
+            var maze = MazeTests.Play(0);
+            maze.AddTime(-58f);   // two seconds left
+            for (int i = 0; i < 300 && Showing<GameOverOutOfTimeView>() == null; i++) Engine.Frame();
+            Analytics.Events.Clear();
+
+            Showing<GameOverOutOfTimeView>().HandleWatchVideoForExtraTime();   // the offer's watch-an-ad button
+            Engine.Run(3);
+
+            Assert.Equal(new[] { "OnAdStart {location: CONTINUE_OPTION}", "OnAdCompleted {location: CONTINUE_OPTION}" },
+                Analytics.Events.Where(e => e.name.StartsWith("OnAd")).Select(e => e.ToString()));
+            Assert.True(maze.IsPlayingGame());
         }
 
         [Fact]

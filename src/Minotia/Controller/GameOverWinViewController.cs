@@ -82,7 +82,8 @@ namespace Minotia.Controller
             // Success!
             var reward = itemToReward as ObjectizedStringInt;
             string itemName = Convert.ToString(reward.stringData);
-            ItemData rewardData = this.inventoryController.GetPowerupItemData(itemName);
+            // Powerups and coins (the tutorial levels' 1500) are looked up apart.
+            ItemData rewardData = this.inventoryController.GetPowerupItemData(itemName) ?? this.inventoryController.GetCoinItemData(itemName);
 
             // The count comes from the reward, so one event can add several of the same powerup.
             this.inventoryController.AddItem(rewardData,reward.intData);
