@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Resources, reading <base>/Resources/<path>.json —
 // ScriptableObjects filled field by field, prefabs as GameObject trees (assets, not in the scene),
-// art as blank placeholders of their type.
+// art as blank placeholders of their type; a file holding only another resource's path is that asset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +30,8 @@ namespace UnityEngine
                 try
                 {
                     using var doc = JsonDocument.Parse(File.ReadAllText(file));
+                    // A file that holds only a resource path is that asset under a second name (a level that reuses a maze).
+                    if (doc.RootElement.ValueKind == JsonValueKind.String) return Load(doc.RootElement.GetString(), want);
                     // Cached before it is filled, so an asset whose fields lead back to it (a pickup
                     // prefab naming its own item) gets the same object, as in Unity.
                     obj = Json.Asset(doc.RootElement, want, Path.GetFileName(path), File.ReadAllText(file), o => cache[path] = o);

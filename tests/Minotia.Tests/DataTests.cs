@@ -44,13 +44,13 @@ namespace Minotia.Tests
             var built = new Dictionary<string, MazeInfo>();   // each maze file built once, by its first level
             for (int id = 0; id < levels.Count; id++)
             {
-                if (built.TryGetValue(levels[id].name, out var first))
+                if (built.TryGetValue(levels[id].GetMazeData().name, out var first))
                 {
                     Assert.Equal((first.levelGoal, first.keyCount, first.bossCount, first.numHadesCoins), (levels[id].levelGoal, levels[id].keyCount, levels[id].bossCount, levels[id].numHadesCoins));
                     continue;
                 }
                 var maze = MazeTests.Play(id, begin: false);   // the maze scene builds GameState's current level
-                var info = built[levels[id].name] = GameState.GetMazeInfo(id);
+                var info = built[levels[id].GetMazeData().name] = GameState.GetMazeInfo(id);
                 var data = info.GetMazeData();
                 Assert.True(maze.IsInitialized(), info.name + " built and preloaded");
                 Assert.Equal(data.name, maze.GetMazeData().name);
@@ -74,7 +74,7 @@ namespace Minotia.Tests
         public void TheMapListsEveryLevelAndLevelId11sInfoGivesThreeHermesElixirsThenTheRatingRequest()
         {
             Launch(150);
-            PlayerPrefs.SetInt("MAZE_4_COMPLETED", 1);   // level id 10 (on Maze 4), before id 11, done
+            PlayerPrefs.SetInt("MAZE_11_COMPLETED", 1);   // level id 10, before id 11, done
             Click("HandlePlayButtonClicked", 100);
             Assert.Contains("nameLabel: \"76\"", Scenes.Show());
 
