@@ -371,13 +371,16 @@ namespace MinotiaHost
 
         static bool Visible(Component c) => c && c.gameObject.activeInHierarchy && Alpha(c.transform) > 0.01f;
 
+        /// <summary>The clips heard now: playing, at a volume above 0.</summary>
+        public static string[] Playing() => Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.volume > 0f).Select(s => s.clip.name).ToArray();
+
         /// <summary>The screen as text: the sounds playing, each visible view (and the alert), then its visible labels,
         /// buttons and named sprites and textures.</summary>
         public static string Show()
         {
             var sb = new StringBuilder("[" + Application.loadedLevelName + "]\n");
-            var sounds = Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.volume > 0f).Select(s => s.clip.name).ToList();
-            if (sounds.Count > 0) sb.Append("playing: ").Append(string.Join(", ", sounds)).Append('\n');
+            var sounds = Playing();
+            if (sounds.Length > 0) sb.Append("playing: ").Append(string.Join(", ", sounds)).Append('\n');
             var views = Object.FindObjectsOfType<MinotiaView>().Cast<MonoBehaviour>().Concat(Object.FindObjectsOfType<AlertView>()).Where(Visible);
             foreach (var view in views)
             {

@@ -44,8 +44,6 @@ namespace Minotia.Tests
             return (MazeController)Resolve<IMazeController>();
         }
 
-        static string[] Playing() => Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.volume > 0f).Select(s => s.clip.name).ToArray();
-
         [Fact]
         public void AWonLevelsInfoShowsItsStarsGoalAndItems()
         {
@@ -106,18 +104,18 @@ namespace Minotia.Tests
         public void MenuAndMazePlayTheirTracksClicksAndCoinsTheirSoundsAndMutingSilencesTheMusic()
         {
             Map();
-            Assert.Contains("track1", Playing());
+            Assert.Contains("track1", Scenes.Playing());
             Click("HandleMenuButtonClicked", 2);
-            Assert.Contains("ButtonClick", Playing());
+            Assert.Contains("ButtonClick", Scenes.Playing());
             Click("HandleMusicButtonClicked", 30);
-            Assert.DoesNotContain("track1", Playing());
+            Assert.DoesNotContain("track1", Scenes.Playing());
 
             var maze = Maze();
-            Assert.Contains("track2", Playing());
+            Assert.Contains("track2", Scenes.Playing());
             var inventory = Resolve<IInventoryController>();
             Minotia.Pool.Pool.Spawn(inventory.GetCoinData().pickupPrefab, maze.GetPlayer().Position, Quaternion.identity).Inject(inventory, maze);
             Engine.Run(2);
-            Assert.Contains("CollectSound", Playing());
+            Assert.Contains("CollectSound", Scenes.Playing());
             Assert.Empty(Engine.Exceptions);
         }
 
