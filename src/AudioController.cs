@@ -311,14 +311,14 @@ public class AudioController : MonoBehaviour
 		
 		float startTime = Time.time;
 		float currentLoudness = 0;
-		// Exact float comparison ends the loop because ExpoEaseIn clamps to the final loudness,
-		// which maps back to the same desiredVolume.
-		while (musicSource.volume != desiredVolume)
+		// The fade runs for fadeTime, then the volume is set to desiredVolume.
+		while (Time.time - startTime < fadeTime)
 		{
 			currentLoudness = ExpoEaseIn(Time.time - startTime,0,musicEvent.loudness,fadeTime);
 			musicSource.volume = LoudnessToVolume(currentLoudness);
 			yield return new WaitForSeconds(0.01f);
 		}
+		musicSource.volume = desiredVolume;
 
 		// if it's a different object, destroy the original source!
 		if (existingMusicSource != musicSource)
