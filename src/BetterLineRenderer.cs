@@ -20,6 +20,10 @@ public class BetterLineRenderer : MonoBehaviour {
 			positions.Add(new Vector3());
 		}
 		positions[index] = pos;
+		if(line.positionCount <= index)
+		{
+			line.positionCount = index + 1;
+		}
 		line.SetPosition(index, pos);
 	}
 	
