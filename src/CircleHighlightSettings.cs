@@ -15,6 +15,7 @@ public class CircleHighlightSettings : MonoBehaviour
 	private float speedControl = 40;
 	//change this value to decrease / increase the size of the sphere around the UISprite
 	private float headSize = 0.00133f;
+	private bool headSizeScaledForGui;
 
 	private float rangeFactor = 0.8f;
 
@@ -80,9 +81,12 @@ public class CircleHighlightSettings : MonoBehaviour
 	{
 		if(gameObject.layer == 31) //if it is in the gui
 		{
-			// This multiplies on every reset, so in the GUI layer the head size grows by 300 times
-			// with each change of circleSize.
-			headSize *= 300;
+			// In the GUI layer the head size is scaled by 300 once, on the first reset.
+			if(!headSizeScaledForGui)
+			{
+				headSize *= 300;
+				headSizeScaledForGui = true;
+			}
 			speedControl = 10;
 		}
 		
