@@ -107,7 +107,7 @@ public class ConfigFileService : IInitializable
     string LoadValue(string section, string item)
     {
         var configFileEntry = string.Empty;
-        _index0 = _configFileText.IndexOf("[" + section + "]");
+        _index0 = _configFileText == null ? -1 : _configFileText.IndexOf("[" + section + "]");
 
         if (_index0 != -1) //Section is found within config text
         {
