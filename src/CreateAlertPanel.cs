@@ -100,7 +100,7 @@ public class CreateAlertPanel : DynamicView {
         titleLabel.SetAnchor(loadingLabelGo, -20, 20, 20, 100);
         // Places the title's bottom 20 above the top of the body, so the title follows the body as
         // its height changes.
-        titleLabel.bottomAnchor.Set(loadingLabelGo.transform, 0f, 20);
+        titleLabel.bottomAnchor.Set(loadingLabelGo.transform, 1f, 20);
         titleLabel.fontSize = 50;
         titleLabel.depth = 2;
         titleLabel.text = "Title";
@@ -166,7 +166,7 @@ public class CreateAlertPanel : DynamicView {
         titleLabelGo.transform.ReparentAndReset(alertLabelGo.transform);
         UILabel titleLabel = titleLabelGo.AddComponent<UILabel>();
         titleLabel.SetAnchor(alertLabelGo, -20, 20, 20, 100);
-        titleLabel.bottomAnchor.Set(alertLabelGo.transform, 0f, 20);
+        titleLabel.bottomAnchor.Set(alertLabelGo.transform, 1f, 20);
         titleLabel.fontSize = 50;
         titleLabel.depth = 2;
         titleLabel.text = "Title";
