@@ -623,6 +623,9 @@ namespace Dalvizo
 				return;
 			}
 			MazeInfo info = GetMazeInfo(level);
+			if (info == null){
+				return;
+			}
 			// Local stars and completion are updated only when the score beats the stored one. The
 			// default is the maze's calculated lowest score, so no stored entry means any score
 			// above it counts.
@@ -811,6 +814,8 @@ namespace Dalvizo
 
                     if (unprocessedKeys.Count > 0 && currentGetRetry < MAXIMUM_RETRIES) {
                         getRetry = true;
+                        batchGetEnd = DateTime.Now.AddMilliseconds((1 << currentGetRetry) * RETRY_MILLISECONDS_INTERVAL);
+                        return;
                     } else {
 						if( OnGetFriendsCompleted != null ) {
 							OnGetFriendsCompleted();
@@ -833,10 +838,10 @@ namespace Dalvizo
 					yield return null;
 				}
 				
-				if(getRetry && currentGetRetry < MAXIMUM_RETRIES){
+				if(getRetry){
 					currentGetRetry++;
 				}
-            } while(getRetry && currentGetRetry < MAXIMUM_RETRIES);
+            } while(getRetry && currentGetRetry <= MAXIMUM_RETRIES);
             
             currentGetRetry = 0;
             getRetry = false;
@@ -1009,6 +1014,8 @@ namespace Dalvizo
 					
 					if (unprocessedItems.Count > 0 && currentWriteRetry < MAXIMUM_RETRIES) {
 						writeRetry = true;
+						batchWriteEnd = DateTime.Now.AddMilliseconds((1 << currentWriteRetry) * RETRY_MILLISECONDS_INTERVAL);
+						return;
 					} else {
 						if( OnWriteLevelsCompleted != null ) {
 							OnWriteLevelsCompleted();
@@ -1029,10 +1036,10 @@ namespace Dalvizo
                     yield return null;
                 }
 
-                if(writeRetry && currentWriteRetry < MAXIMUM_RETRIES){
+                if(writeRetry){
                     currentWriteRetry++;
                 }
-            } while (writeRetry && currentWriteRetry < MAXIMUM_RETRIES);
+            } while (writeRetry && currentWriteRetry <= MAXIMUM_RETRIES);
 
 			Debug.Log("Total # of batch write API calls made: " + callCount);
 			currentWriteRetry = 0;
