@@ -121,7 +121,8 @@ namespace Dalvizo
 		{
 			animator = GetComponent<Animator> ();
 			// Every gate begins closed; only UnlockGate moves it into the opened states.
-			CurrentGateState = GateState.Closed;
+			if (isLocked)
+				CurrentGateState = GateState.Closed;
 		}
 		
 		public void SetTile(Tile t)
