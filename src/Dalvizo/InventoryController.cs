@@ -447,10 +447,18 @@ namespace Dalvizo
             // Missing timestamps default to one cooldown ago, which makes the lottery available
             // and the heart bar full.
             DateTime emptyLastDataTime = DateTime.Now.AddMinutes(-HEART_COOLDOWN_MINS);
-            // DateTime.Parse reads the current culture's format, the same format ToString wrote it
-            // in.
-            this.heartLastTime = DateTime.Parse(PlayerPrefs.GetString("LAST_LIFE", emptyLastDataTime.ToString()));
-            this.lotteryLastTime = DateTime.Parse(PlayerPrefs.GetString("LAST_LOTTERY", emptyLastDataTime.ToString()));
+            DateTime emptyLastLotteryTime = DateTime.Now.AddHours(-LOTTERY_COOLDOWN_HRS);
+            // DateTime.TryParse reads the current culture's format, the same format ToString wrote
+            // it in. Values that cannot be read fall back to the defaults above.
+            if (!DateTime.TryParse(PlayerPrefs.GetString("LAST_LIFE", emptyLastDataTime.ToString()), out this.heartLastTime))
+            {
+                this.heartLastTime = emptyLastDataTime;
+            }
+            if (!DateTime.TryParse(PlayerPrefs.GetString("LAST_LOTTERY", emptyLastLotteryTime.ToString()), out this.lotteryLastTime))
+            {
+                this.lotteryLastTime = emptyLastLotteryTime;
+            }
+            this.lotteryAvailable = GetTimeSinceLastLottery() >= LOTTERY_COOLDOWN_HRS;
             PlayerPrefs.SetString("LAST_LIFE", heartLastTime.ToString());
             PlayerPrefs.SetString("LAST_LOTTERY", lotteryLastTime.ToString());
 
