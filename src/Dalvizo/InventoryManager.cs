@@ -64,7 +64,7 @@ namespace Dalvizo
                     if (instance == false)
                     {
                         // If none exists in the scene, a new GameObject is created. Its item list
-                        // starts empty, so Coins and Lives would index an empty list.
+                        // starts empty, so Coins and Lives add the slots they need.
                         GameObject go = new GameObject("_" + typeof(InventoryManager).ToString());
                         instance = go.AddComponent<InventoryManager>();
                     }   
@@ -108,14 +108,24 @@ namespace Dalvizo
         /// </summary>
         public static int Coins
         {
-            get { return Instance.items[0].count; }
-            set { Instance.items[0].count = value; }
+            get { return CoinLifeSlots()[0].count; }
+            set { CoinLifeSlots()[0].count = value; }
         }
 
         public static int Lives
         {
-            get { return Instance.items[1].count; }
-            set { Instance.items[1].count = value; }
+            get { return CoinLifeSlots()[1].count; }
+            set { CoinLifeSlots()[1].count = value; }
+        }
+
+        private static List<ItemSlot> CoinLifeSlots()
+        {
+            List<ItemSlot> list = Instance.items;
+            while (list.Count < 2)
+            {
+                list.Add(new ItemSlot());
+            }
+            return list;
         }
 
         public static void AddItem(ItemData data, int count = 1)
