@@ -306,9 +306,9 @@ namespace Dalvizo
             #region Preparing Alternatve Paths
             for (int i = 0; i < mazeData.m_altPaths.Count; i++)
             {
-                // Chooses one index per alt-path set. The check below compares a tile's altPathId
+                // Chooses one path id per alt-path set. The check below compares a tile's altPathId
                 // with these chosen values.
-                pathFromSets.Add(rand.Next(0, mazeData.m_altPaths[i].pathIds.Count));
+                pathFromSets.Add(mazeData.m_altPaths[i].pathIds[rand.Next(0, mazeData.m_altPaths[i].pathIds.Count)]);
             }
             #endregion
 
@@ -760,14 +760,14 @@ namespace Dalvizo
             // Wire up key collumns.
             KeyCollumn[] collumns = FindObjectsOfType<KeyCollumn>();
             int kk = 0;
-            // Key columns take artefacts in the order FindObjectsOfType returns them, not the
-            // chosen key order. There must be at least as many artefact locations as columns.
+            // Key columns take the artefacts of the chosen key locations, in the order they were
+            // chosen. There must be at least as many keys as columns.
             foreach (KeyCollumn col in collumns)
             {
                 if (mazeInfo.levelGoal == MazeData.LevelGoal.FindAllKeys || mazeInfo.levelGoal == MazeData.LevelGoal.FindAllKeysWithTimeCapsules)
                 {
                     col.mazeController = this;
-                    col.SetKey(artefacts[kk].artefact);
+                    col.SetKey(artefacts[chosenLocations[kk]].artefact);
                     kk++;
                 }
                 else
@@ -2302,10 +2302,10 @@ namespace Dalvizo
             Vector3 origPoint = new Vector3(origin.position.x, 0f, origin.position.z);
             Vector3 artPoint = new Vector3(target.position.x, 0f, target.position.z);
 
-            // Signed angle in the XZ plane: targets to the left (positive cross y) come out
+            // Signed angle in the XZ plane: targets to the left (negative cross y) come out
             // negative. Vector3.Angle only returns 0..180, so the branches for ±337.5 and the
             // upper ranges cannot be reached.
-            float angle = Vector3.Cross(dir, (artPoint - origPoint).normalized).y > 0f ? -Vector3.Angle(dir, (artPoint - origPoint)) : Vector3.Angle(dir, (artPoint - origPoint).normalized);
+            float angle = Vector3.Cross(dir, (artPoint - origPoint).normalized).y < 0f ? -Vector3.Angle(dir, (artPoint - origPoint)) : Vector3.Angle(dir, (artPoint - origPoint).normalized);
 
             // Eight 45-degree sectors centred on the direction's forward. Since Angle gives
             // 0..180, the positive ranges map to right-hand sectors and the negative ranges to
