@@ -194,7 +194,6 @@ namespace Dalvizo {
 			colliderCenters.Clear();
 			chestLocations.Clear();
 			colorDefinitions.Clear();
-			stoneGatePairs.Clear();
 			isStoneTile.Clear();
 			isGateTile.Clear();
 			isTimeCapsuleTile.Clear();
