@@ -51,6 +51,7 @@ namespace Dalvizo
 
 			// Each activation spawns a new particle string, which is bound to this object's
 			// BetterLineRenderer.
+			if (isActive && stringParticleReference != null) { stringParticleReference.Stop(); }
 			stringParticleReference = Minotia.Pool.Pool.Spawn(particleStringEffect, Vector3.zero, Quaternion.identity, true);
 			stringParticleReference.Initialise(betterLine);
 
