@@ -19,8 +19,13 @@ namespace Dalvizo {
 		public void Inject (IInventoryController ic, IMazeController mc) {
 			mazeController = mc;
 			inventoryController = ic;
-			// Throws if thunderbolt is unassigned, although Show and Hide allow it to be missing.
-			thunderbolt.Inject(ic,mc);
+			// Uses the bolt object's component when no thunderbolt was assigned, as Show and Hide do.
+			if (!thunderbolt && bolt) {
+				thunderbolt = bolt.GetComponent<Thunderbolt> ();
+			}
+			if (thunderbolt) {
+				thunderbolt.Inject(ic,mc);
+			}
 		}
 
 		public void ShowThunderbolt(){
