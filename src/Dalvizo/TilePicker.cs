@@ -116,9 +116,8 @@ namespace Dalvizo
 
                     case TileType.MazeExit:
                         piece.transform.localEulerAngles = new Vector3(90, 0, 0);
-                        // Index range comes from islandTiles but the material comes from
-                        // deadEndTiles, so both arrays' lengths matter here.
-                        piece.GetComponent<Renderer>().material = deadEndTiles[rnd.Next(islandTiles.Length)];
+                        // Index range and material both come from islandTiles.
+                        piece.GetComponent<Renderer>().material = islandTiles[rnd.Next(islandTiles.Length)];
                         break;
 
                     default:
