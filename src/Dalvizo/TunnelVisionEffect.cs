@@ -33,9 +33,9 @@ namespace Dalvizo
 
       mazeController.GetFollower().PathToDestination(path);
 
-      foreach (Vector3 pos in path)
+      for (int i = 0; i < path.Count; i++)
       {
-        pos.Add((itemData as ItemData).activeParticle.offset);
+        path[i] += (itemData as ItemData).activeParticle.offset;
       }
 
       StartCoroutine(ActiveRoutine());
