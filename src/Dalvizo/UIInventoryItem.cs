@@ -42,10 +42,11 @@ namespace Dalvizo {
         }
 
         public void Buy() {
-            // Deducts coins only when the balance covers the cost; nothing else happens on success
-            // or failure.
+            // Deducts coins and grants one item only when the balance covers the cost; nothing
+            // happens on failure.
             if (InventoryManager.Coins >= item.cost) {
                 InventoryManager.Coins -= item.cost;
+                item.count++;
             }
         }
 
