@@ -82,7 +82,7 @@ public static class IntHelpers
             friendlyInt += FriendlyInteger(n % 100, (ones[n / 100] + " Hundred"), 0);
 
         else
-            friendlyInt += FriendlyInteger(n % 1000, FriendlyInteger(n / 1000, "", thousands + 1), 0);
+            return friendlyInt + FriendlyInteger(n % 1000, FriendlyInteger(n / 1000, "", thousands + 1), thousands);
 
         // For example, 1234 gives "One Thousand" + "Two Hundred" + "Thirty Four", joined with
         // spaces.
