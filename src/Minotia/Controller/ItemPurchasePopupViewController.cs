@@ -163,7 +163,8 @@ namespace Minotia.Controller
             coinsViewController.DisplayCoinButton(false);
 
             // The game is paused only if it is running and not already paused. ViewWillDisappear
-            // resumes any paused game, including one paused before the popup opened.
+            // resumes any paused game, including one paused before the popup opened, but not when
+            // the player leaves for the coin store, which keeps it paused.
             if (gameManager.IsPlayingGame() && !gameManager.IsPaused())
             {
                 gameManager.PauseGame();
@@ -175,7 +176,7 @@ namespace Minotia.Controller
         public override void ViewWillDisappear()
         {
             base.ViewWillDisappear();
-            if (gameManager.IsPaused())
+            if (!reOpenAfterStore && gameManager.IsPaused())
             {
                 gameManager.ResumeGame();
             }
