@@ -182,8 +182,9 @@ namespace Minotia.Controller
                     loadingViewController.StartLoading(false);
                 }
 
-                // This handler is added on every play and never removed, so repeated plays stack
-                // LoadTheMaze calls on the same event.
+                // The handler is removed before it is added and removes itself when it runs, so
+                // repeated plays do not stack LoadTheMaze calls on the same event.
+                loadingViewController.view.ViewDidAppearEvent -= LoadTheMaze;
                 loadingViewController.view.ViewDidAppearEvent += LoadTheMaze;
             }
         }
@@ -374,6 +375,7 @@ namespace Minotia.Controller
             if (Application.loadedLevelName == "02 - Maze")
             {
                 loadingViewController.StartLoading(true, 3);
+                loadingViewController.view.ViewDidAppearEvent -= LoadTheMenu;
                 loadingViewController.view.ViewDidAppearEvent += LoadTheMenu;
             } else
             {
@@ -448,6 +450,7 @@ namespace Minotia.Controller
 
         public void LoadTheMaze()
         {
+            loadingViewController.view.ViewDidAppearEvent -= LoadTheMaze;
             MazeInfo mazeInfo = mView.mazeDetails.GetMazeInfo();
 
             GameState.SetLevelToLoad(mazeInfo.name, mazeInfo.levelId);
@@ -465,10 +468,11 @@ namespace Minotia.Controller
         }
 
         /// <summary>
-        /// Does nothing outside the maze scene.
+        /// Unsubscribes itself, and does nothing else outside the maze scene.
         /// </summary>
         public void LoadTheMenu()
         {
+            loadingViewController.view.ViewDidAppearEvent -= LoadTheMenu;
             if (Application.loadedLevelName == "02 - Maze")
             {
                 gameManager.QuitGame(); 
