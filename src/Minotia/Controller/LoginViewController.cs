@@ -67,7 +67,7 @@ namespace Minotia.Controller {
 		}
 
 		public override void ViewDidAppear () {
-			base.ViewWillAppear ();
+			base.ViewDidAppear ();
 
 			this.coinsViewController.HideCoinButton ();
 		}
