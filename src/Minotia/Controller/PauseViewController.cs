@@ -64,12 +64,13 @@ namespace Minotia.Controller {
         {
             this.gameManager.QuitGame();
             this.loadingViewController.StartLoading(false, -1);
-            // This subscription is never removed, so each quit adds another FinishLoading call on
-            // later appearances.
+            // This subscription is removed again when FinishLoading runs, so each quit triggers
+            // a single FinishLoading call.
             this.loadingViewController.view.ViewDidAppearEvent += this.FinishLoading;
         }
 
         public void FinishLoading() {
+            this.loadingViewController.view.ViewDidAppearEvent -= this.FinishLoading;
             // The pool is cleared before the scene changes, so no pooled objects carry over into
             // the menu.
             Pool.Cleanup ();
