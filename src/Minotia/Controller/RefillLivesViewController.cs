@@ -227,6 +227,7 @@ namespace Minotia.Controller {
 				Dalvizo.AnalyticsManager.OnConnectSuccessful (Dalvizo.GameState.CurrentGameLocation);
 			} else {
 				// login failed/user quit
+				(this.loadingViewController.view as MonoBehaviour).GetComponent<LoadingView> ().StopLoading (null, null);
 				this.FacebookLoginFailed (result.Error + "\n---" + result.Text);
 				Dalvizo.AnalyticsManager.OnConnectFailure (Dalvizo.GameState.CurrentGameLocation);
 			}
