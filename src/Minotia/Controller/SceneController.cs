@@ -89,6 +89,8 @@ namespace Minotia.Controller
             nextSceneName = _nextSceneName;
             SceneManager.LoadScene(currentSceneName);
             PostLoad(); // no such thing as preload for iOS :(
+            currentSceneName = _nextSceneName;
+            nextSceneName = _nextSceneName;
         }
 
         /// <summary>
