@@ -226,8 +226,12 @@ namespace Minotia
             List<ItemRequestData> appRequestData = new List<ItemRequestData>();
             foreach (object i in items) {
                 Dictionary<string, object> appData = i as Dictionary<string, object>;
-                // Every request must have data, id and from.id fields. A missing key throws
+                // Every request must have id and from.id fields; one without data, such as an invite,
+                // carries no item and is skipped. A missing key throws
                 // KeyNotFoundException, and a bad shape throws InvalidCastException.
+                if (!appData.ContainsKey("data")) {
+                    continue;
+                }
                 appRequestData.Add(new ItemRequestData() { id = (string)appData["id"], data = (string)appData["data"], fromId = (string)((Dictionary<string, object>)appData["from"])["id"] });
             }
             callback(null, appRequestData);
