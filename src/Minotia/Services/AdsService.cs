@@ -139,11 +139,7 @@ namespace Minotia.Services
             // Remove the event.
             Vungle.onAdEndedEvent -= HandleOnAdEndedEvent;
 
-            // The callback is not cleared here. If the viewed event comes after this one, the
-            // caller can also get Skipped or Failed for the same ad.
-            if (userOnAdComplete != null) {
-                userOnAdComplete(AdsService.AdResult.Finished);
-            }
+            // The result is reported from the viewed event, which carries the watch duration.
         }
 
         private void OnHandleVungleAdViewedEvent(double watched, double duraton) {
@@ -155,7 +151,7 @@ namespace Minotia.Services
             Debug.Log("Watch duration: " + percentageWatched);
 
             // Closing early after the ad started counts as Skipped. If the ad never started, it
-            // counts as Failed. A full watch sends nothing from this handler.
+            // counts as Failed. A full watch counts as Finished.
             if (percentageWatched < 1) {
                 if (userOnAdComplete != null) {
                     if (vungleAdStarted) {
@@ -164,6 +160,8 @@ namespace Minotia.Services
                         userOnAdComplete(AdsService.AdResult.Failed);
                     }
                 }
+            } else if (userOnAdComplete != null) {
+                userOnAdComplete(AdsService.AdResult.Finished);
             }
 
             // Setting this after the check has no effect on the result just sent. PlayAd resets it
