@@ -181,8 +181,16 @@ namespace Minotia.Services
                     return;
                 }
 
-                // A missing row may leave this null, and then reading fbId below would throw.
+                // A missing row may leave this null, and then the callback receives null.
                 var user = result.Result;
+                if (user == null)
+                {
+                    Debug.LogWarning("Retrieve Data: no row for batch " + batch);
+                    if (userCallback != null) {
+                        userCallback(null);
+                    }
+                    return;
+                }
 
                 Debug.Log("Retrieved Data: \nfbID=" + user.fbId + "\nbatchId=" + user.batchId + "\nencodedData=" + user.encodedData);
 
@@ -195,10 +203,15 @@ namespace Minotia.Services
         public void PerformUpdateOperation(int batch, string data, System.Action<AmazonDynamoDBResult> userCallback = null) {
             GameState.Instance.context.LoadAsync<PlayerLevelData>(facebookService.UserId, batch, (result) =>
             {
-                // If the load fails, the callback is never called and nothing is saved.
+                // If the load fails, nothing is saved and the callback receives the failed result.
                 if (result.Exception == null)
                 {
                     var user = result.Result;
+                    if (user == null)
+                    {
+                        PerformCreateOperation(batch, data, userCallback);
+                        return;
+                    }
                     user.encodedData = data;
 
                     GameState.Instance.context.SaveAsync(user, (res) =>
@@ -213,6 +226,13 @@ namespace Minotia.Services
                             userCallback(res);
                         }
                     });
+                }
+                else
+                {
+                    Debug.LogError("Data load for update failed: " + result.Exception.Message);
+                    if (userCallback != null) {
+                        userCallback(result);
+                    }
                 }
             });
         }
