@@ -22,8 +22,8 @@ namespace Minotia.Services
 		private string PARSE_REST_API_KEY = "YOUR_PARSE_REST_API_KEY";
 
 		/// <summary>
-		/// Entries are added per request and never removed, so the dictionary grows with each call
-		/// made through this service.
+		/// Entries are added per request and removed once the request completes, when the WWW
+		/// object is disposed.
 		/// </summary>
 		private Dictionary<WWW, CreateObjectRequest> createObjectRequestCacheWWW = new Dictionary<WWW, CreateObjectRequest>();
 
@@ -84,6 +84,9 @@ namespace Minotia.Services
 			{
 				createObjectRequestCacheWWW[request].CompleteEvent(createObjectRequestCacheWWW[request]);
 			}
+
+			createObjectRequestCacheWWW.Remove(request);
+			request.Dispose();
 		}
 
 		/// <summary>
