@@ -125,41 +125,44 @@ namespace Minotia.View
         }
 
         /// <summary>
-        /// The field is cleared after the call, so a later click cannot repeat the response. The
-        /// reverse tween then fades the overlay out.
+        /// The field is cleared before the call, so a later click cannot repeat the response. The
+        /// reverse tween starts before the call, so an alert shown by the response stays visible.
         /// </summary>
         public void HandleClose_TextureClicked()
         {
-            if (Close_TextureClickedEvent != null)
-            {
-                Close_TextureClickedEvent();
-            }
+            System.Action response = Close_TextureClickedEvent;
             Close_TextureClickedEvent = null;
             Alpha.PlayReverse();
+            if (response != null)
+            {
+                response();
+            }
         }
 
         public void HandleYes_TextureClicked()
         {
-            if (Yes_TextureClickedEvent != null)
-            {
-                Yes_TextureClickedEvent();
-            }
+            System.Action positive = Yes_TextureClickedEvent;
             // Both callbacks are cleared so the unchosen button's response can never run for this
             // alert.
             Yes_TextureClickedEvent = null;
             No_TextureClickedEvent = null;
             Alpha.PlayReverse();
+            if (positive != null)
+            {
+                positive();
+            }
         }
 
         public void HandleNo_TextureClicked()
         {
-            if (No_TextureClickedEvent != null)
-            {
-                No_TextureClickedEvent();
-            }
+            System.Action negative = No_TextureClickedEvent;
             No_TextureClickedEvent = null;
             Yes_TextureClickedEvent = null;
             Alpha.PlayReverse();
+            if (negative != null)
+            {
+                negative();
+            }
         }
 
 
