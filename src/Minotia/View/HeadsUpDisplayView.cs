@@ -487,10 +487,10 @@ namespace Minotia.View
 				else if (itemThreeTexture.spriteName == iconName) {
 					ActivateItemAlert(3);
 				}
-				else if ("Icon_GPS" == iconName) {
+				else if ("AthenasWay_Small" == iconName) {
 					ActivateItemAlert(4);
 				}
-				else if ("Icon_Kronos_Blessing" == iconName) {
+				else if ("KronosBlessing_Small" == iconName) {
 					ActivateItemAlert(5);
 				}
 			}
