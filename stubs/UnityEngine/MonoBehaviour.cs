@@ -39,6 +39,7 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { foreach (var co in Engine.coroutines.ToArray()) if (co.owner == this && co.routine == routine) co.Stop(); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var co in Engine.coroutines.ToArray()) if (co.owner == this && co.methodName == methodName) co.Stop(); }
         public void StopAllCoroutines() { foreach (var co in Engine.coroutines.ToArray()) if (ReferenceEquals(co.owner, this)) co.Stop(); }
 

@@ -25,6 +25,8 @@ namespace Minotia.View
         /// the minimum load time.
         /// </summary>
         private bool cantExitLoad;
+
+        private Coroutine stopLaterRoutine;
         
         [SerializeField]
         private Transform charCombo;
@@ -112,11 +114,15 @@ namespace Minotia.View
 
         public void StartLoading(bool tip = false, float minLoadTime = -1f)
         {
-            // A repeat call during the ban keeps the current screen. StopCoroutine is handed a new
-            // enumerator, not the running StopLater, so that coroutine keeps running.
+            // A repeat call during the ban keeps the current screen and cancels any pending
+            // StopLater.
             if (this.cantExitLoad)
             {
-                StopCoroutine(StopLater());
+                if (stopLaterRoutine != null)
+                {
+                    StopCoroutine(stopLaterRoutine);
+                    stopLaterRoutine = null;
+                }
                 return;
             }
             cantExitLoad = true;
@@ -152,7 +158,7 @@ namespace Minotia.View
             // later.
             if (this.cantExitLoad)
             {
-                StartCoroutine(StopLater(beforeCompletion, onCompletion));
+                stopLaterRoutine = StartCoroutine(StopLater(beforeCompletion, onCompletion));
             }
             else
             {
