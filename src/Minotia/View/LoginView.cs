@@ -21,9 +21,8 @@ namespace Minotia.View
 
 		public override void willAppear ()
 		{
-			// This calls base.didAppear, not base.willAppear, so the base appear step runs twice
-			// when the screen opens.
-			base.didAppear ();
+			// This runs the base will-appear step before the label is set.
+			base.willAppear ();
 			// The label reads "LOGOUT" while logged in and "CONNECT" otherwise;
 			// OnLoginStateChanged keeps it current after login or logout.
 			PlayFacebook_Button_LabelLabel.text = facebook.IsLoggedIn ? "LOGOUT" : "CONNECT";
