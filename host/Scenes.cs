@@ -108,6 +108,8 @@ namespace MinotiaHost
             Popup(nav.settingsView, "aboutPopup", "CloseAboutButtonClicked");
             nav.headsUpDisplayView = Hud(View<HeadsUpDisplayView>(nav, false));
             nav.pauseView = View<PauseView>(nav, false);
+            foreach (var (texture, button) in new[] { ("quitTexture", "HandleQuitButtonPushed"), ("playTexture", "HandleResumeButtonPushed") })
+                Set(nav.pauseView, texture, nav.pauseView.transform.Find(button).gameObject.AddComponent<UITexture>());   // the QUIT and PLAY buttons' own textures, which a first QUIT swaps
             nav.gameOverWinView = Leaderboard(View<GameOverWinView>(nav, false));
             nav.gameOverRetryView = Leaderboard(View<GameOverRetryView>(nav, false));
             nav.gameOverOutOfTimeView = View<GameOverOutOfTimeView>(nav, false);
@@ -358,7 +360,7 @@ namespace MinotiaHost
         }
 
         /// <summary>Sets an inspector field (public or [SerializeField]) by name.</summary>
-        static void Set(object target, string field, object value) => Fields(target.GetType()).First(f => f.Name == field).SetValue(target, value);
+        static void Set(object target, string field, object value) => Fields(target.GetType()).First(f => f.Name == field && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))).SetValue(target, value);
 
         // ---- the screen, read and clicked ----
 

@@ -18,10 +18,10 @@ namespace Minotia.View
 		[SerializeField]
 		UILabel playLabel;
 
-		UITexture quitTexture;
-		UITexture playTexture;
-		Texture quitImage;
-		Texture playImage;
+		[SerializeField] UITexture quitTexture;
+		[SerializeField] UITexture playTexture;
+		[SerializeField] Texture quitImage;
+		[SerializeField] Texture playImage;
 		bool requestedQuit = false;
 
 		public event BasicDelegate ResumeButtonPushedEvent;
