@@ -75,7 +75,7 @@ namespace Minotia.View
                 Debug.Log(newX);
 
                 view.container.GetComponent<UIRect>().transform.localPosition = 
-                    new Vector3(newX,view.container.transform.position.y,view.container.transform.position.z);	
+                    new Vector3(newX,view.container.transform.localPosition.y,view.container.transform.localPosition.z);	
                 			
 					
                 // Anchors are refreshed after the move so they do not snap the container back
@@ -90,7 +90,7 @@ namespace Minotia.View
             view.willAppear();		
             
             // create tween positions
-            UITweener tween = TweenPosition.Begin(view.container, TWEEN_LENGTH, new Vector3(0, view.container.transform.position.y, view.container.transform.position.z));
+            UITweener tween = TweenPosition.Begin(view.container, TWEEN_LENGTH, new Vector3(0, view.container.transform.localPosition.y, view.container.transform.localPosition.z));
 			
             // tween cleanup
             EventDelegate.Add(tween.onFinished, onTransitionInEnd);
@@ -113,7 +113,7 @@ namespace Minotia.View
             
             // Moves one full screen width to the side. The container stays active until
             // onTransitionOutEnd runs.
-            UITweener tween = TweenPosition.Begin(view.container, TWEEN_LENGTH, new Vector3(newX, view.container.transform.position.y, view.container.transform.position.z));
+            UITweener tween = TweenPosition.Begin(view.container, TWEEN_LENGTH, new Vector3(newX, view.container.transform.localPosition.y, view.container.transform.localPosition.z));
             
             EventDelegate.Add(tween.onFinished, onTransitionOutEnd);
             
