@@ -22,8 +22,8 @@ namespace Minotia.View{
             view = GetComponent<MinotiaView>();
             view.ViewDidAppearEvent += () => {RunEventDelegates(didAppearNotification);};
             view.ViewWillDisappearEvent += () => {RunEventDelegates(willDisappearNotifiction);};
-            view.ViewDidAppearEvent += () => {RunEventDelegates(didAppearNotification);};
-            view.ViewWillDisappearEvent += () => {RunEventDelegates(willDisappearNotifiction);};
+            view.ViewWillAppearEvent += () => {RunEventDelegates(willAppearNotification);};
+            view.ViewDidDisappearEvent += () => {RunEventDelegates(didDisappearNotification);};
         }
 
         /// <summary>
