@@ -8,7 +8,7 @@ public class MovePanelLeft : MonoBehaviour {
 	// adjustment of 1 on a 1080-pixel screen, x becomes 541.
 	TweenPosition tp = TweenPosition.Begin(
 		gameObject,0.5f,new Vector3(
-			Mathf.Floor(UIRoot.GetPixelSizeAdjustment(gameObject) * Screen.width / 2f)+1,transform.position.y,transform.position.z)	
+			Mathf.Floor(UIRoot.GetPixelSizeAdjustment(gameObject) * Screen.width / 2f)+1,transform.localPosition.y,transform.localPosition.z)	
 			
 		);
 	}
