@@ -29,6 +29,7 @@ public class Orbiter : MonoBehaviour
 		if (orbiters != null)
 		{
 			this.PlaceOrbiters(orbiters);
+			this.orbitersAttached = orbiters.Length;
 		}
 		this.orbiting = true;
 	}
