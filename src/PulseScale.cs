@@ -26,7 +26,7 @@ public class PulseScale : MinotiaBehaviour {
 		// never shrinks below it.
 		float scale = Mathf.Sin(Time.time * speed) + 1.0f;
 		Vector3 tmpScale = cachedScale;
-		tmpScale += scale * magnitude * this.scale * Time.deltaTime;
+		tmpScale += scale * magnitude * this.scale;
 
         transform.localScale = tmpScale;
 	}
