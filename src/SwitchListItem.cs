@@ -13,6 +13,8 @@ public class SwitchListItem : ListItem
 
 	private bool _state = false;
 
+	private int? baseLeftAbsolute = null;
+
 	public bool state
 	{
 		get
@@ -30,9 +32,13 @@ public class SwitchListItem : ListItem
 	{
 		this.vo = vo;
 		label.text = vo.labelText;
-		// Scales the current left offset by depth, so an offset of 10 at level 2 becomes 30; each
-		// call multiplies it again.
-		label.leftAnchor.absolute *= vo.level + 1;
+		// Scales the original left offset by depth, so an offset of 10 at level 2 becomes 30; each
+		// call starts again from the original offset.
+		if (!baseLeftAbsolute.HasValue)
+		{
+			baseLeftAbsolute = label.leftAnchor.absolute;
+		}
+		label.leftAnchor.absolute = baseLeftAbsolute.Value * (vo.level + 1);
 		state = vo.selected;
 	}
 }
