@@ -46,7 +46,8 @@ public class UIBuoyancy : MonoBehaviour
 	/// </summary>
 	public void OnButtonClicked()
 	{
-		this.duration = 0.2f;
+		this.tweenScale.duration = 0.2f;
+		this.tweenScale.delay = 0f;
 		this.tweenScale.from = this.tweenScale.transform.localScale;
 		this.tweenScale.to = new Vector3(0.75f, 0.75f, 1f);
 		this.tweenScale.style = UITweener.Style.Once;
