@@ -228,10 +228,10 @@ public class UICarousel : MonoBehaviour
             // over-the-top null checks
             if (!elements[i].trans)
             {
-                // Only one destroyed element is dropped per call, and the loop stops there, so no
-                // element is wrapped on that call.
+                // Destroyed elements are dropped, and the loop carries on with the next one.
                 elements.RemoveAt(i);
-                break;
+                i--;
+                continue;
             }
             var element = elements[i];
 
