@@ -22,12 +22,14 @@ public class UIFacebookFriendWidget : MonoBehaviour {
     private void LoadImage() {
         Debug.LogError("LoadImage-friendwidget");
         FriendData newData = appDataModel.GetFriendDataByFBId(fbId);
-        // Subscribes only when the picture is not loaded yet; an already loaded picture is never
-        // assigned here.
+        // Subscribes only when the picture is not loaded yet; an already loaded picture is
+        // assigned at once.
         if(newData != null && newData.picture == null) {
             Debug.LogError("attached");
             newData.PictureLoadCompleteEvent += OnFriendPictureLoaded;
             newData.LoadPicture("small");
+        } else if(newData != null) {
+            fbFriendImage.mainTexture = newData.picture;
         }
     }
 
