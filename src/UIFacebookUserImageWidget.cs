@@ -48,7 +48,9 @@ public class UIFacebookUserImageWidget : MonoBehaviour {
     /// texture.
     /// </summary>
     public void OnEnable() {
-        fbFriendImage = GetComponent<UITexture>();
+        if(_fbFriendImage == null) {
+            fbFriendImage = GetComponent<UITexture>();
+        }
         AssignDefaultImage();
     }
 
