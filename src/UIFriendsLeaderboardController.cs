@@ -82,6 +82,7 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 		//only update friends if a bit of time has passed
 		if(appDataModel.User.LoginType == UserLoginType.Facebook && appDataModel.RanGetFriendsSuccessFullyLongEnoughTimeAgo())
 		{
+			GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
 			GameState.Instance.OnGetFriendsCompleted += OnGetPlayerLevelDataComplete;
 			//get friend data first
 			playerLevelDataService.GetAllFriendLevelData();
@@ -139,7 +140,14 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 
 	private void OnGetPlayerLevelDataComplete()
 	{
+		GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
 		StartCoroutine(OnGetPlayerLevelDataCompleteRoutine());
+	}
+
+	private void OnDestroy()
+	{
+		if (GameState.Instance != null)
+			GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
 	}
 
 	private IEnumerator OnGetPlayerLevelDataCompleteRoutine()
