@@ -28,7 +28,7 @@ public class UIShake : MonoBehaviour {
     public void Shake(float intensity=0.01f, float decay = 0.0005f) {
         // Ignored while a shake runs, so the origin is not taken from a shaken position.
         if (shaking) { return; }
-        originPosition = transform.position;
+        if (shake_intensity <= 0) { originPosition = transform.position; }
         // With the defaults, 0.01 over 0.0005 per frame fades in 20 frames.
         shake_intensity = intensity;
         shake_decay = decay;
