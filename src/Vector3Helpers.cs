@@ -4,9 +4,9 @@ public static class Vector3Helpers {
 
     public static bool IsOnScreen(this Vector3 v)
     {
-        if (v.x < Screen.width && v.x > 0)
+        if (v.x >= Screen.width || v.x <= 0)
         {
-            return true;
+            return false;
         }
 
         if (v.y < Screen.height && v.y > 0)
