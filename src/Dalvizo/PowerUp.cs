@@ -18,6 +18,8 @@ namespace Dalvizo
 		[Range(0, 100)]
 		public int successRate = 100;
 
+		protected static readonly System.Random random = new System.Random();
+
 		public virtual void Init()
 		{
 			Debug.LogWarning("This function should be overriden.");
@@ -27,8 +29,6 @@ namespace Dalvizo
 		{
 			get
 			{
-				System.Random random = new System.Random();
-
 				// The roll is 1 to 99. So a rate of 100 needs its own check, and a rate of 0 never
 				// succeeds.
 				int roll = random.Next(1, 100);
