@@ -22,8 +22,6 @@ namespace Dalvizo
 			get 
 			{
                 // Next's upper bound is exclusive, so the index runs from 0 to Count-1.
-                System.Random random = new System.Random();
-
 				return mazeController.GetPathfindingNodeWithIndex(random.Next(0, mazeController.GetPathfindingNodes().Count)).position;
 			} 
 		}
