@@ -18,6 +18,7 @@ namespace Dalvizo
     private const float PATH_DISTANCE = 0.5f;
     private const float PATH_SPEED = 10f;
     private const float EMISSION_RATE = 10f;
+    private static readonly Random random = new Random();
 
     private ParticleSystem activeParticle;
     private Transform activeParticleTransform;
@@ -89,15 +90,13 @@ namespace Dalvizo
 
     public Vector3 GetRandomDestination()
     {
-      // A new System.Random on each call is seeded from the clock, so calls close together can
-      // return the same value.
-      Random r = new Random();
+      Random r = random;
       return mazeController.GetPathfindingNodeWithIndex(r.Next(0, mazeController.GetPathfindingNodes().Count)).position;
     }
 
     public bool WillFindCorrectPath()
     {
-      Random r = new Random();
+      Random r = random;
       // Next(1, 100) returns 1 to 99, so 50 of 99 values give the correct path.
       int chance = r.Next(1, 100);
 
