@@ -236,9 +236,10 @@ namespace Minotia.View
                     else
                     {
                         // The stamp is stored with DateTime.ToString and read back with the
-                        // current culture's DateTime.Parse. If the culture changes between the
-                        // two, the parse can throw.
-                        DateTime lastDate = DateTime.Parse(PlayerPrefs.GetString("LAST_ASK_INVITE", string.Empty));
+                        // current culture's DateTime.TryParse. If the culture changes between the
+                        // two, the stamp cannot be read and counts as long ago.
+                        DateTime lastDate;
+                        DateTime.TryParse(PlayerPrefs.GetString("LAST_ASK_INVITE", string.Empty), out lastDate);
 
                         DateTime lastPlusWeek = lastDate.AddDays(7);
 
