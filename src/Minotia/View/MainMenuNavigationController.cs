@@ -375,9 +375,10 @@ namespace Minotia.View {
 				PlayerPrefs.Save();
 			}
 			else {
-				// With no saved time, the default is now, so the gap is zero and no reload
-				// happens.
-				System.DateTime lastPause = System.DateTime.Parse(PlayerPrefs.GetString("APPLICATION_PAUSED", System.DateTime.Now.ToString()));
+				// With no saved time, or one that cannot be read, the default is now, so the gap
+				// is zero and no reload happens.
+				System.DateTime lastPause;
+				if (!System.DateTime.TryParse(PlayerPrefs.GetString("APPLICATION_PAUSED", System.DateTime.Now.ToString()), out lastPause)) lastPause = System.DateTime.Now;
 				
 				//reload the game (gets songs going, etc.) if its been more than 6 hours
 				if((int)(System.DateTime.Now - lastPause).TotalHours >= 6) {
