@@ -173,11 +173,11 @@ public class ApplicationModel : MinotiaModel {
 		DateTime lastTimeGetFriendsRan;
 		DateTime blank = new DateTime();
 
-		// When no run has been stored, the default DateTime is used, which makes the hour gap
-		// large enough to return true.
+		// When no run has been stored, or it cannot be read, the default DateTime is used, which
+		// makes the hour gap large enough to return true.
 		string parsedDate = PlayerPrefs.GetString("LAST_GET_FRIENDS_RUN",blank.ToString());
 
-		lastTimeGetFriendsRan = DateTime.Parse(parsedDate);
+		DateTime.TryParse(parsedDate, out lastTimeGetFriendsRan);
 
 
 		// Truncating to whole hours means a run less than 60 minutes ago gives 0 and returns
