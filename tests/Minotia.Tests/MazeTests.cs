@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Dalvizo;
 using Minotia.View;
@@ -233,6 +234,34 @@ namespace Minotia.Tests
             Run(3);
             var key = Object.FindObjectOfType<Artefact>().transform;
             Assert.Equal(maze.CompassHeading(Player.transform, Camera.main.transform, key), maze.GetPlayerToArtefactHeading());
+        }
+
+        [Fact]
+        public void HudCompassNamesTheSideOfTheScreenTheKeyLiesOn()
+        {
+            maze = Play(2);   // Maze 3: all three spots lie to the right of the camera's view from the start
+            Run(3);
+            var toKey = Object.FindObjectOfType<Artefact>().transform.position - Player.Position;
+            string side = Vector3.Dot(toKey, Camera.main.transform.right) > 0f ? "East" : "West";
+            Assert.EndsWith(side, Label(Showing<HeadsUpDisplayView>(), "directionLabel"));
+        }
+
+        [Fact]
+        public void InventoryStartsAfterTheDeviceLanguageChanged()
+        {
+            Game.Scene();
+            var culture = CultureInfo.CurrentCulture;
+            // The last life was lost in a session in English; the next launch runs in German.
+            PlayerPrefs.SetString("LAST_LIFE", new DateTime(2025, 12, 24, 18, 30, 0).ToString(new CultureInfo("en-US")));
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var inventory = Game.Scene(relaunch: true).Resolve<IInventoryController>();
+                Assert.Empty(Engine.Exceptions);
+                Assert.Equal(500, inventory.GetCoins());
+                Assert.Equal(InventoryController.MAX_LIVES, inventory.GetLives());
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
