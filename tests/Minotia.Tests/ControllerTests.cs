@@ -173,6 +173,20 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void TheHudsPopupClosedResumesTheGameAndLeftForTheStoreKeepsItPaused()
+        {
+            Maze();
+            var game = Resolve<IGameManager>();
+            Click("HandleKronosBlessingButtonPushed", 30);   // none owned: the HUD pauses and opens the popup
+            Click("HandleQuitButtonClicked", 30);
+            Assert.False(game.IsPaused());
+            Click("HandleKronosBlessingButtonPushed", 30);
+            Click("HandleCoinButtonClicked", 0);
+            Assert.True(game.IsPaused());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void WinShowsCongratulationsThenTheWinScreen()
         {
             Maze().EndOfLevel();   // the end zone's call as the player enters the portal

@@ -54,6 +54,18 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void AnInviteLeavesTheGiftsShownAndIsNoLife()
+        {
+            Request("501", "2001", "send_" + DalvizoFacebookService.OBJECT_ID_LIFE);
+            Request("503", "2002", null);   // an invite carries no data
+            SignIn();
+            Click("HandleChatButtonClicked", 60);
+            Assert.Contains("Ann Lee has sent you a life!", Scenes.Show());
+            Assert.DoesNotContain("Bo Chen", Scenes.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void AFriendsLeaderboardRowSendsThatFriendALife()
         {
             Launch(150);
