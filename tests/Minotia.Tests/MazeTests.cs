@@ -304,5 +304,16 @@ namespace Minotia.Tests
             Assert.False(maze.IsPaused());
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void PauseQuitAsksToConfirmFirst()
+        {
+            maze = Play(0);
+            Assert.True(Scenes.Click("HandlePauseButtonPushed"));
+            Run(1);
+            Assert.True(Scenes.Click("HandleQuitButtonPushed"));
+            Assert.Equal("ARE YOU SURE YOU WANT TO QUIT?", Label(Showing<PauseView>(), "titleLabel"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

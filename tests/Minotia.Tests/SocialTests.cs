@@ -66,6 +66,19 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void AcceptingAGiftShowsLifeReceivedUntilThanks()
+        {
+            Request("501", "2001", "send_" + DalvizoFacebookService.OBJECT_ID_LIFE);
+            SignIn();
+            Click("HandleChatButtonClicked", 60);
+            Click("501_Message_Button", 30);
+            Click("HandleClose_TextureClicked", 60);
+            Assert.Contains("Life Received!", Scenes.Show());
+            Click("HandleClose_TextureClicked", 60);
+            Assert.DoesNotContain("Life Received!", Scenes.Show());
+        }
+
+        [Fact]
         public void AFriendsLeaderboardRowSendsThatFriendALife()
         {
             Launch(150);
