@@ -54,6 +54,31 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void AnInviteLeavesTheGiftsShownAndIsNoLife()
+        {
+            Request("501", "2001", "send_" + DalvizoFacebookService.OBJECT_ID_LIFE);
+            Request("503", "2002", null);   // an invite carries no data
+            SignIn();
+            Click("HandleChatButtonClicked", 60);
+            Assert.Contains("Ann Lee has sent you a life!", Scenes.Show());
+            Assert.DoesNotContain("Bo Chen", Scenes.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AcceptingAGiftShowsLifeReceivedUntilThanks()
+        {
+            Request("501", "2001", "send_" + DalvizoFacebookService.OBJECT_ID_LIFE);
+            SignIn();
+            Click("HandleChatButtonClicked", 60);
+            Click("501_Message_Button", 30);
+            Click("HandleClose_TextureClicked", 60);
+            Assert.Contains("Life Received!", Scenes.Show());
+            Click("HandleClose_TextureClicked", 60);
+            Assert.DoesNotContain("Life Received!", Scenes.Show());
+        }
+
+        [Fact]
         public void AFriendsLeaderboardRowSendsThatFriendALife()
         {
             Launch(150);
