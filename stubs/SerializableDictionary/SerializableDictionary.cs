@@ -1,5 +1,5 @@
 // Small working replacement for the SerializableDictionary helper: a Dictionary that Unity keeps as
-// two parallel lists, "keys" and "values" (see /work/notes/serializable-dictionary.md).
+// two parallel lists, "keys" and "values".
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 5: the six view controllers at work in the host's scenes, wired by MainMenuNavigationController.
-    /// Issue 11: the scene's values they rest on: level info's stars, the item popup's and out-of-time buttons, the map's
+    /// <summary>The six view controllers at work in the host's scenes, wired by MainMenuNavigationController.
+    /// The scene's values they rest on: level info's stars, the item popup's and out-of-time buttons, the map's
     /// friend markers, the HUD's highlight ring, music and sounds.</summary>
     public class ControllerTests : HostTests
     {

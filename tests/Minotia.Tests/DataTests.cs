@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 7: the catalogue and its levels, loaded and built by the game's own code.
-    /// Issue 14: the catalogue runs to the last level the tutorials name, with their goals, items and rewards.</summary>
+    /// <summary>The catalogue and its levels, loaded and built by the game's own code.
+    /// The catalogue runs to the last level the tutorials name, with their goals, items and rewards.</summary>
     public class DataTests : HostTests
     {
         static string Cell(Vector3 p) => Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.z);

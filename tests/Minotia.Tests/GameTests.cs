@@ -13,8 +13,8 @@ using Zenject;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 4: the game's own helpers at work in its saves, inventory and rating request.
-    /// Issue 14: the low-lives reminder when the lives are full; the notification permission kept across launches.</summary>
+    /// <summary>The game's own helpers at work in its saves, inventory and rating request.
+    /// The low-lives reminder when the lives are full; the notification permission kept across launches.</summary>
     public class GameTests
     {
         [Fact]

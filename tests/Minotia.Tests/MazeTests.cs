@@ -12,8 +12,8 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 6: the maze's actors at work in the real levels, built and played through the host's maze scene.
-    /// Issue 13: time capsules, the teleporting key's first spot, one win per exit, a power-up pressed twice, pause and PLAY, the stone's orbiter.</summary>
+    /// <summary>The maze's actors at work in the real levels, built and played through the host's maze scene.
+    /// Time capsules, the teleporting key's first spot, one win per exit, a power-up pressed twice, pause and PLAY, the stone's orbiter.</summary>
     public class MazeTests : HostTests
     {
         MazeController maze;

@@ -12,8 +12,8 @@ using ObjectPool = Minotia.Pool.Pool;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 3: the jobs the game's files carry through the library stand-ins.
-    /// Issue 14: an ad answering on later frames, after the game set its state.</summary>
+    /// <summary>The work the game's files do through the library stand-ins.
+    /// An ad answering on later frames, after the game set its state.</summary>
     public class ServiceTests : HostTests
     {
         [Fact]

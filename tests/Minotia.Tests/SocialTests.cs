@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Minotia.Tests
 {
-    /// <summary>Issue 12: a Facebook player's messages, a friend's leaderboard row sending a life, and logging out from the map.</summary>
+    /// <summary>A Facebook player's messages, a friend's leaderboard row sending a life, and logging out from the map.</summary>
     public class SocialTests : HostTests, IDisposable
     {
         public SocialTests()
