@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public static class ArrayHelpers
 {
-    private static readonly System.Random sharedRandom = new System.Random();
+    private static readonly System.Random random = new System.Random();
     /// <summary>
     /// Copies into a new list; a null array throws.
     /// </summary>
@@ -21,14 +21,12 @@ public static class ArrayHelpers
     public static T RandomElement<T>(this List<T> list)
     {
         // Upper bound is exclusive. An empty list throws because index 0 is out of range.
-        System.Random random = sharedRandom;
         T element = list[random.Next(0, list.Count)];
         return element;
     }
 
 	public static T RandomElement<T> (this T[] array)
 	{
-        System.Random random = sharedRandom;
         T element = array[random.Next(0, array.Length)];
         return element;
 	}

@@ -90,15 +90,13 @@ namespace Dalvizo
 
     public Vector3 GetRandomDestination()
     {
-      Random r = random;
-      return mazeController.GetPathfindingNodeWithIndex(r.Next(0, mazeController.GetPathfindingNodes().Count)).position;
+      return mazeController.GetPathfindingNodeWithIndex(random.Next(0, mazeController.GetPathfindingNodes().Count)).position;
     }
 
     public bool WillFindCorrectPath()
     {
-      Random r = random;
       // Next(1, 100) returns 1 to 99, so 50 of 99 values give the correct path.
-      int chance = r.Next(1, 100);
+      int chance = random.Next(1, 100);
 
       if(chance <= 50)
       {
