@@ -40,12 +40,12 @@ public class RecycleBackground : MonoBehaviour
 		this.scrollValue = this.scrollingPanel.clipOffset.x;
 		// Only the change since last frame is applied, reversed and scaled; a 100-unit panel
 		// scroll with factor 0.025 moves the background 2.5 units the other way.
-		float num = (this.scrollValue - this.prevScrollValue) * this.backgroundScrollFactor * -1f;
+		float step = (this.scrollValue - this.prevScrollValue) * this.backgroundScrollFactor * -1f;
 		// Caps one frame's step to half of the three-panel strip.
-		num %= this.entireRenderWidth / 2f;
-		this.current.transform.localPosition = new Vector3(this.GetNewXPosition(this.current.transform.localPosition.x + num), this.current.transform.localPosition.y, this.current.transform.localPosition.z);
-		this.next.transform.localPosition = new Vector3(this.GetNewXPosition(this.next.transform.localPosition.x + num), this.next.transform.localPosition.y, this.next.transform.localPosition.z);
-		this.previous.transform.localPosition = new Vector3(this.GetNewXPosition(this.previous.transform.localPosition.x + num), this.previous.transform.localPosition.y, this.previous.transform.localPosition.z);
+		step %= this.entireRenderWidth / 2f;
+		this.current.transform.localPosition = new Vector3(this.GetNewXPosition(this.current.transform.localPosition.x + step), this.current.transform.localPosition.y, this.current.transform.localPosition.z);
+		this.next.transform.localPosition = new Vector3(this.GetNewXPosition(this.next.transform.localPosition.x + step), this.next.transform.localPosition.y, this.next.transform.localPosition.z);
+		this.previous.transform.localPosition = new Vector3(this.GetNewXPosition(this.previous.transform.localPosition.x + step), this.previous.transform.localPosition.y, this.previous.transform.localPosition.z);
 		// Once the centre panel passes half a panel width, the roles rotate so current always
 		// names the middle one.
 		if (this.current.transform.localPosition.x < -(this.renderWidth / 2f))
@@ -79,15 +79,15 @@ public class RecycleBackground : MonoBehaviour
 	{
 		if (toNext)
 		{
-			Renderer renderer = this.current;
+			Renderer newPrevious = this.current;
 			this.current = this.next;
 			this.next = this.previous;
-			this.previous = renderer;
+			this.previous = newPrevious;
 			return;
 		}
-		Renderer renderer2 = this.current;
+		Renderer newNext = this.current;
 		this.current = this.previous;
 		this.previous = this.next;
-		this.next = renderer2;
+		this.next = newNext;
 	}
 }

@@ -30,11 +30,11 @@ public class ScrollTexture : MonoBehaviour
     private void LateUpdate()
     {
         Vector2 textureOffset = this.material.GetTextureOffset(this.textureProperty);
-        Vector2 vector = textureOffset + this.direction * Time.deltaTime;
+        Vector2 newOffset = textureOffset + this.direction * Time.deltaTime;
         // Keeps the offset within one tile so it does not grow without bound.
-        vector.x %= 1f;
-        vector.y %= 1f;
-        this.material.SetTextureOffset(this.textureProperty, vector);
+        newOffset.x %= 1f;
+        newOffset.y %= 1f;
+        this.material.SetTextureOffset(this.textureProperty, newOffset);
         return;
     }
 }

@@ -99,30 +99,30 @@ namespace Minotia.Pool
 			{
 				return (T)null;
 			}
-			Transform transform = null;
-			Transform transform2 = type.transform;
+			Transform spawned = null;
+			Transform prefab = type.transform;
 			// An object already spawned by a pool goes back through that same pool; destroyOnLoad
 			// only decides for objects neither pool knows.
-			if (!spawnPool.IsSpawned(transform2) && !tempSpawnPool.IsSpawned(transform2))
+			if (!spawnPool.IsSpawned(prefab) && !tempSpawnPool.IsSpawned(prefab))
 			{
 				if (destroyOnLoad)
 				{
-					transform = tempSpawnPool.Spawn(transform2, pos, rot);
+					spawned = tempSpawnPool.Spawn(prefab, pos, rot);
 				}
 				else
 				{
-					transform = spawnPool.Spawn(transform2, pos, rot);
+					spawned = spawnPool.Spawn(prefab, pos, rot);
 				}
 			}
-			else if (spawnPool.IsSpawned(transform2))
+			else if (spawnPool.IsSpawned(prefab))
 			{
-				transform = spawnPool.Spawn(transform2, pos, rot);
+				spawned = spawnPool.Spawn(prefab, pos, rot);
 			}
 			else
 			{
-				transform = tempSpawnPool.Spawn(transform2, pos, rot);
+				spawned = tempSpawnPool.Spawn(prefab, pos, rot);
 			}
-			return transform.GetComponent<T>();
+			return spawned.GetComponent<T>();
 		}
 
 		public static ParticleSystem SpawnParticles(ParticleSystem particle, Vector3 pos, Quaternion rot, bool destroyOnLoad = true)
