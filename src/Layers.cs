@@ -34,12 +34,12 @@ public static class Layers
 	public	static int GetMultipleLayers(params int[] layers)
 	{
 		int theLayers = 0;
-		// JOYSTICK is 31, so layer & JOYSTICK wraps any number into 0..31: layer 33 becomes 1,
-		// giving mask 2.
+		// C# uses only the low five bits of an int shift count, so any number wraps into 0..31:
+		// layer 33 becomes 1, giving mask 2.
 		foreach(int layer in layers)
 		{
 			// Shift a binary one by layer places to the left.
-			theLayers += 1 << (layer & JOYSTICK);
+			theLayers += 1 << layer;
 		}
 		return theLayers;
 	}
@@ -55,7 +55,7 @@ public static class Layers
 		foreach(int layer in layers)
 		{
 			// Repeated layers do not change the result here, because bits are ORed.
-			theMask |= 1 << (layer & JOYSTICK);
+			theMask |= 1 << layer;
 		}
 		return theMask;
 	}
@@ -67,8 +67,7 @@ public static class Layers
 	/// <returns>LayerMask containing specifed layers</returns>
 	public static LayerMask ToLayerMask(int layer)
 	{
-		// C# uses only the low five bits of an int shift count, so this gives the same mask as the
-		// & JOYSTICK overloads: layer 32 gives 1.
+		// C# uses only the low five bits of an int shift count, so layer 32 gives 1.
 		LayerMask theMask = 1 << layer;
 		return theMask;
 	}
@@ -94,7 +93,7 @@ public static class Layers
 	{
 		foreach(int layer in layers)
 		{
-			mask |= 1 << (layer & JOYSTICK);
+			mask |= 1 << layer;
 		}
 	}
 
@@ -105,7 +104,7 @@ public static class Layers
 	/// <param name="layer">layer number (e.g. Layers.Player)</param>
 	public static void RemoveLayerFromMask(ref LayerMask mask, int layer)
 	{
-		mask &= ~(1 << (layer & JOYSTICK));
+		mask &= ~(1 << layer);
 	}
 	
 	/// <summary>
@@ -117,7 +116,7 @@ public static class Layers
 	{
 		foreach(int layer in layers)
 		{
-			mask &= ~(1 << (layer & JOYSTICK));
+			mask &= ~(1 << layer);
 		}
 	}
 
@@ -187,7 +186,7 @@ public static class Layers
 	{
 		// XOR is zero only when both values are equal, so any extra bit set in mask makes this
 		// false.
-		return ((mask.value ^ (1 << (layer & JOYSTICK))) == 0);
+		return ((mask.value ^ (1 << layer)) == 0);
 	}
 
 	/// <summary>
@@ -204,7 +203,7 @@ public static class Layers
 		int theMask = 0;
 		foreach(int layer in layers)
 		{
-			theMask |= 1 << (layer & JOYSTICK);
+			theMask |= 1 << layer;
 		}
 		return ((theMask ^ mask.value) == 0);
 	}
