@@ -55,7 +55,7 @@ public class Orbiter : MonoBehaviour
 		{
 			// Angle in degrees for slot i; with 4 orbiters the slots sit at 0, 90, 180 and 270
 			// degrees.
-			float f = 360f / (float)totalOrbiters * (float)i;
+			float f = 360f / totalOrbiters * i;
 			// Converts degrees to radians; slots lie in the local XZ plane, so with radius 0.5 and
 			// 90 degrees the point is (0.5, 0, 0).
 			this.locations.Add(new Vector3(this.radius * Mathf.Sin(f * 0.0174532924f), 0.0f, this.radius * Mathf.Cos(f * 0.0174532924f)));

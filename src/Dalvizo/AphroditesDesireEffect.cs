@@ -103,12 +103,12 @@ namespace Dalvizo
 
             for (int i=0; i < artefacts.Count; i++)
             {
-                var moveTo = ((Component)this.artefacts[i]).transform.position;
-                Vector3 stepTowards = (moveTo - ((Component)this.homingMissiles[i]).transform.position).normalized;
+                var moveTo = this.artefacts[i].transform.position;
+                Vector3 stepTowards = (moveTo - this.homingMissiles[i].transform.position).normalized;
                 // Artefact missiles move along a unit direction at speed 2, the exit missile at
                 // speed 4. Direction is fixed at spawn, so moving targets are not tracked.
                 var movement = (stepTowards * 2f);
-                var thrusterControl = ((Component)this.homingMissiles[i]).GetComponent<SM_moveThis_C>();
+                var thrusterControl = this.homingMissiles[i].GetComponent<SM_moveThis_C>();
                 
                 thrusterControl.translationSpeedX = movement.x;
                 thrusterControl.translationSpeedY = movement.y;
@@ -120,9 +120,9 @@ namespace Dalvizo
 
             {
                 var moveTo = endZone.position;
-                Vector3 stepTowards = (moveTo - ((Component)this.homingMissiles[this.homingMissiles.Count -1]).transform.position).normalized;
+                Vector3 stepTowards = (moveTo - this.homingMissiles[this.homingMissiles.Count -1].transform.position).normalized;
                 var movement = stepTowards * 4f;
-                var thrusterControl = ((Component)this.homingMissiles[this.homingMissiles.Count - 1]).GetComponent<SM_moveThis_C>();
+                var thrusterControl = this.homingMissiles[this.homingMissiles.Count - 1].GetComponent<SM_moveThis_C>();
 
                 thrusterControl.translationSpeedX = movement.x;
                 thrusterControl.translationSpeedY = movement.y;

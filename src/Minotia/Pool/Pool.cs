@@ -97,7 +97,7 @@ namespace Minotia.Pool
 			// Initializes on first call, and returns null for a null argument.
 			if (!type)
 			{
-				return (T)null;
+				return null;
 			}
 			Transform spawned = null;
 			Transform prefab = type.transform;

@@ -305,7 +305,7 @@ namespace Minotia.View
 			// wide and 100 high on a 40-high icon gives width 80. Update() runs first so
 			// GetAtlasSprite returns the sprite just assigned above.
 			var spriteRatio = gameTypeIcon.GetAtlasSprite().width * 1f / (gameTypeIcon.GetAtlasSprite().height * 1f);
-			gameTypeIcon.width = (int)Mathf.RoundToInt(gameTypeIcon.height * spriteRatio);
+			gameTypeIcon.width = Mathf.RoundToInt(gameTypeIcon.height * spriteRatio);
 
 			UpdateItemGraphics();
 

@@ -336,9 +336,8 @@ namespace Minotia.View
 
         public void FocusScrollViewOnPosition(Vector3 pos)
         {
-            // The explicit bool cast uses Unity's object check, so a destroyed panel also counts
-            // as missing.
-            if (!(bool)this.springPanel)
+            // Unity's object check also counts a destroyed panel as missing.
+            if (!this.springPanel)
             {
                 Debug.LogError("WHERE'S THE SPRING PANEL!?");
                 return;
