@@ -54,7 +54,7 @@ public class CreateAlertPanel : DynamicView {
         CreateAlert(panel);
         // Every object created so far, children included, is moved to layer 9, which the UI camera
         // is expected to render.
-        Layers.SetLayerRecursively(panel, 9);
+        Layers.SetLayerRecursively(panel, Layers.NGUI);
         // Starts the panel at alpha 0 with the fade disabled, so the overlay stays invisible until
         // the view plays it.
         SetTween(panel);

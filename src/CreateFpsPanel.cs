@@ -35,7 +35,7 @@ public class CreateFpsPanel {
         bodyLabelGo.transform.localPosition = new Vector3(-width + width / 5, -height + height / 10);
         fpsView.versionLabel.transform.localPosition = new Vector3(-width + width / 5, -height + height / 5);
         // Layer 9 must match the alert panel so the same UI camera draws both.
-        Layers.SetLayerRecursively(panel, 9);
+        Layers.SetLayerRecursively(panel, Layers.NGUI);
         // The readout begins invisible until ShowFPS fades it in.
         DynamicView.SetTween(panel);
         return fpsView;

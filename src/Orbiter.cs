@@ -58,7 +58,7 @@ public class Orbiter : MonoBehaviour
 			float f = 360f / totalOrbiters * i;
 			// Converts degrees to radians; slots lie in the local XZ plane, so with radius 0.5 and
 			// 90 degrees the point is (0.5, 0, 0).
-			this.locations.Add(new Vector3(this.radius * Mathf.Sin(f * 0.0174532924f), 0.0f, this.radius * Mathf.Cos(f * 0.0174532924f)));
+			this.locations.Add(new Vector3(this.radius * Mathf.Sin(f * Mathf.Deg2Rad), 0.0f, this.radius * Mathf.Cos(f * Mathf.Deg2Rad)));
 		}
 	}
 

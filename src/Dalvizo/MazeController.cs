@@ -1758,7 +1758,7 @@ namespace Dalvizo
                     bonusItems.Add(pickup);
 
                     // Jump a little bit around.
-                    pickup.gameObject.layer = 13; // should be the bonus layer.
+                    pickup.gameObject.layer = Layers.BONUSITEMS;
                     pickup.GetComponent<Collider>().isTrigger = false;
                     var rbody = pickup.gameObject.AddComponent<Rigidbody>();
                     rbody.drag = 2f;
@@ -1792,7 +1792,7 @@ namespace Dalvizo
                 pickup.addToInventory = true;
 
                 // Jump a little bit around.
-                pickup.gameObject.layer = 13; // should be the bonus layer.
+                pickup.gameObject.layer = Layers.BONUSITEMS;
                 pickup.GetComponent<Collider>().isTrigger = false;
                 var rbody = pickup.gameObject.AddComponent<Rigidbody>();
                 rbody.drag = 2f;
@@ -1876,7 +1876,7 @@ namespace Dalvizo
             // time to [0, targetTime] means an overrun or a negative timer from AddTime never
             // takes the bonus outside 0..targetTime*1000. Example: target 60, timer 42.3 gives
             // score + 17700.
-            int s = score + Mathf.FloorToInt((GetTargetTime() - Mathf.Clamp(GetCurrentTime(), 0f, GetTargetTime())) * 1000);
+            int s = score + Mathf.FloorToInt((GetTargetTime() - Mathf.Clamp(GetCurrentTime(), 0f, GetTargetTime())) * MazeInfo.SCORE_TIMESEC);
             // The result is never negative.
             return Mathf.Max(s, 0);
         }

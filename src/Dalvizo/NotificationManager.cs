@@ -379,7 +379,7 @@ namespace Dalvizo
                 // One life comes back every HEART_COOLDOWN_MINS (30) minutes, so this gives 90
                 // minutes at 2 lives, 120 at 1 and 150 at 0; the result grows as lives drop and is
                 // never zero or negative while lives stay at or below 5.
-                int timeToNotify = (int) ( (5 - CurrentLives) * InventoryController.HEART_COOLDOWN_MINS * 60f ); 
+                int timeToNotify = (int) ( (InventoryController.MAX_LIVES - CurrentLives) * InventoryController.HEART_COOLDOWN_MINS * 60f ); 
                 LowLifeNotificationID = ScheduleLocalNotification(timeToNotify, eNotificationRepeatInterval.NONE, true, "All your lives have fully regenerated! Hades has nothing on you! PLAY NOW!");
             }
         }

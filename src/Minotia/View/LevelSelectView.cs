@@ -146,7 +146,7 @@ namespace Minotia.View
 
             lotteryCooldownTexture.fillAmount = inventoryController.GetLotteryCooldownPercentage();
             // The lottery overlay is hidden once its cooldown reaches 24 or more.
-            if (inventoryController.GetLotteryCooldown() >= 24f)
+            if (inventoryController.GetLotteryCooldown() >= InventoryController.LOTTERY_COOLDOWN_HRS)
             {
                 lotteryWidget.alpha = 0;
             }
@@ -160,7 +160,7 @@ namespace Minotia.View
 
             // Five or more lives counts as full: the refill button is disabled and drawn greyed
             // out. The plus icon appears only at exactly zero lives.
-            if (inventoryController.GetLives() >= 5)
+            if (inventoryController.GetLives() >= InventoryController.MAX_LIVES)
             {
                 heartBackgroundTexture.spriteName = heartBackgroundInactive;
                 heartAddTexture.alpha = 0;
