@@ -46,6 +46,9 @@ namespace Minotia.Tests
             Click("501_Message_Button", 30);
             Click("HandleClose_TextureClicked", 60);
             Assert.Equal(lives + 1, inventory.GetLives());
+            Assert.Contains("Life Received!", Scenes.Show());
+            Click("HandleClose_TextureClicked", 60);
+            Assert.DoesNotContain("Life Received!", Scenes.Show());
             Click("502_Message_Button", 30);
             Click("HandleYes_TextureClicked", 60);
             var sent = Assert.Single(FBStandIn.Requests);
@@ -63,19 +66,6 @@ namespace Minotia.Tests
             Assert.Contains("Ann Lee has sent you a life!", Scenes.Show());
             Assert.DoesNotContain("Bo Chen", Scenes.Show());
             Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void AcceptingAGiftShowsLifeReceivedUntilThanks()
-        {
-            Request("501", "2001", "send_" + DalvizoFacebookService.OBJECT_ID_LIFE);
-            SignIn();
-            Click("HandleChatButtonClicked", 60);
-            Click("501_Message_Button", 30);
-            Click("HandleClose_TextureClicked", 60);
-            Assert.Contains("Life Received!", Scenes.Show());
-            Click("HandleClose_TextureClicked", 60);
-            Assert.DoesNotContain("Life Received!", Scenes.Show());
         }
 
         [Fact]
