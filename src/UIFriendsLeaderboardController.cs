@@ -140,14 +140,12 @@ public class UIFriendsLeaderboardController : MonoBehaviour
 
 	private void OnGetPlayerLevelDataComplete()
 	{
-		GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
 		StartCoroutine(OnGetPlayerLevelDataCompleteRoutine());
 	}
 
 	private void OnDestroy()
 	{
-		if (GameState.Instance != null)
-			GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
+		GameState.Instance.OnGetFriendsCompleted -= OnGetPlayerLevelDataComplete;
 	}
 
 	private IEnumerator OnGetPlayerLevelDataCompleteRoutine()
