@@ -9,7 +9,7 @@ public static class ColorHelpers
         return newColor;
     }
 
-    public static void Invert(this Color color, bool invertAlpha = false)
+    public static void Invert(this ref Color color, bool invertAlpha = false)
     {
         color = new Color(1.0f - color.r, 1.0f - color.g, 1.0f - color.b, invertAlpha ? 1.0f - color.a : color.a);
     }

@@ -17,7 +17,7 @@ public static class Vector3Helpers {
         return false; 
     }
 
-    public static void RoundToInt(this Vector3 v)
+    public static void RoundToInt(this ref Vector3 v)
     {
         v.x = Mathf.RoundToInt(v.x);
         v.y = Mathf.RoundToInt(v.y);
@@ -139,7 +139,7 @@ public static class Vector3Helpers {
         return false;
     }
 
-    public static void RotateX(this Vector3 v, float angle)
+    public static void RotateX(this ref Vector3 v, float angle)
     {
         float x = Mathf.Sin(angle);
         float y = Mathf.Cos(angle);
@@ -149,7 +149,7 @@ public static class Vector3Helpers {
         v.z = y * temp2 + x * temp;
     }
 
-    public static void RotateY(this Vector3 v, float angle)
+    public static void RotateY(this ref Vector3 v, float angle)
     {
         float x = Mathf.Sin(angle);
         float y = Mathf.Cos(angle);
@@ -159,7 +159,7 @@ public static class Vector3Helpers {
         v.z = y * temp2 - x * temp;
     }
 
-    public static void RotateZ(this Vector3 v, float angle)
+    public static void RotateZ(this ref Vector3 v, float angle)
     {
         float x = Mathf.Sin(angle);
         float y = Mathf.Cos(angle);

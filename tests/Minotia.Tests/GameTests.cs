@@ -49,6 +49,23 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void VectorAndColourHelpersChangeTheCallersValue()
+        {
+            var v = new Vector3(1.4f, 2.6f, 0f);
+            v.RoundToInt();
+            Assert.Equal(new Vector3(1f, 3f, 0f), v);
+            v.RotateX(Mathf.PI / 2);
+            Assert.True(v.Approximately(new Vector3(1f, 0f, 3f), 0.01f));
+            v.RotateY(Mathf.PI / 2);
+            Assert.True(v.Approximately(new Vector3(3f, 0f, -1f), 0.01f));
+            v.RotateZ(Mathf.PI / 2);
+            Assert.True(v.Approximately(new Vector3(0f, 3f, -1f), 0.01f));
+            var c = new Color(0.25f, 0.5f, 1f, 0.75f);
+            c.Invert();
+            Assert.Equal(new Color(0.75f, 0.5f, 0f, 0.75f), c);
+        }
+
+        [Fact]
         public void InventoryBuysAndUsesItemsWithCoinsAndKeepsThem()
         {
             var inventory = Game.Scene().Resolve<IInventoryController>();
