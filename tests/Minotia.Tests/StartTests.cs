@@ -22,6 +22,18 @@ namespace Minotia.Tests
         }
 
         [Fact]
+        public void ALoadingLeftUpLateInTheLastSessionLiftsOnTheNextStart()
+        {
+            Fresh.Engine();
+            PlayerPrefs.SetFloat("LOAD_STATE_BAN", 1000f);   // loading began 1000 s into that session, which then ended
+            Scenes.Register();
+            Scenes.Start();
+            Engine.Run(300);
+            Assert.NotNull(Showing<LoginView>());
+            Assert.DoesNotContain("LoadingView", Scenes.Show());
+        }
+
+        [Fact]
         public void PlayAsGuestShowsTheLevelMap()
         {
             Launch(150);

@@ -336,13 +336,14 @@ namespace Minotia.View
                 }
                 this.SetTipLabelText(tipText);
             }
-            // Time.time counts from app start, so a deadline saved in an earlier session normally
-            // exceeds the new time and the ban is re-armed for the difference. For example, a
-            // saved 12.0 at a current time of 2.0 gives a 10-second wait.
+            // Time.time counts from app start, so a deadline saved in an earlier session can lie
+            // far beyond the new time; the ban is re-armed for the difference, at most the minimum
+            // load time. For example, a saved 12.0 at a current time of 2.0 gives a wait of
+            // minimumLoadTime, not 10 seconds.
             if (canLiftLoadBanTime != -1f && Time.time < canLiftLoadBanTime)
             {
                 this.cantExitLoad = true;
-                float banTimeLeft = canLiftLoadBanTime - Time.time;
+                float banTimeLeft = Mathf.Min(canLiftLoadBanTime - Time.time, this.minimumLoadTime);
 
                 Invoke("LiftLoadBan", banTimeLeft);
             }
