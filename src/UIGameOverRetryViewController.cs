@@ -81,7 +81,7 @@ public class UIGameOverRetryViewController: MinotiaViewController
 			gameManager.QuitGame();
 			Minotia.Pool.Pool.Cleanup();
 			Debug.LogWarning("error in unity re async, doing normal load");
-			sceneController.LoadSceneStandard("01 - Menu");
+			sceneController.LoadSceneStandard("02 - Maze");
 		}
 	}
 	

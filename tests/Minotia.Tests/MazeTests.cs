@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Dalvizo;
+using Minotia.Controller;
 using Minotia.View;
 using MinotiaHost;
 using UnityEngine;
@@ -313,6 +314,17 @@ namespace Minotia.Tests
             Run(1);
             Assert.True(Scenes.Click("HandleQuitButtonPushed"));
             Assert.Equal("ARE YOU SURE YOU WANT TO QUIT?", Label(Showing<PauseView>(), "titleLabel"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void GameOverRetryWithLivesLeftPlaysTheMazeAgain()
+        {
+            maze = Play(0);
+            var retry = new UIGameOverRetryViewController { mazeController = maze, gameManager = maze,
+                inventoryController = Resolve<IInventoryController>(), sceneController = Resolve<SceneController>() };
+            retry.HandleRetryButtonPressedEvent();
+            Assert.Equal(Scenes.Maze, Application.loadedLevelName);
             Assert.Empty(Engine.Exceptions);
         }
     }
